@@ -1,0 +1,27 @@
+using System.Windows.Forms;
+
+namespace MelriLia.GTP
+{
+	/// <summary>
+	/// A combo box used as an in-cell editor.
+	/// </summary>
+	internal class ComboBox_Ex : ComboBox
+	{
+		public ComboBox_Ex()
+		{
+		}
+
+		/// <summary>
+		/// Marks Tab as an input key so the combo box gets it and focus does not move on.
+		/// </summary>
+		private void Grid_PreviewKeyDown(object sender, PreviewKeyDownEventArgs e)
+		{
+			Keys k=e.KeyCode;
+
+			if (k!=Keys.Tab)
+				return;
+
+			e.IsInputKey=true;				
+		}
+	}
+}

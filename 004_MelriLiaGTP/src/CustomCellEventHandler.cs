@@ -1,0 +1,7 @@
+namespace MelriLia.GTP
+{
+	/// <summary>
+	/// Raised by the grid for cells drawn or edited by the user.
+	/// </summary>
+	public delegate void CustomCellEventHandler(Grid aGrid,CustomCellEventArgs e);
+}

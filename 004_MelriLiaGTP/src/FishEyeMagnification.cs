@@ -1,0 +1,7 @@
+namespace MelriLia.GTP
+{
+	/// <summary>
+	/// Ten fish-eye zoom steps, M1 being the lowest.
+	/// </summary>
+	public enum FishEyeMagnification{M1,M2,M3,M4,M5,M6,M7,M8,M9,M10};
+}
