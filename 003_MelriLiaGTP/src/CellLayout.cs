@@ -10,8 +10,8 @@ namespace MelriLia.GTP
 	/// formats. Setters that change drawing state call Changed so the owning collection can react.
 	/// </summary>
 	[Serializable]
-	[TypeConverterAttribute(typeof(MelriLia.GTP.CellLayoutConverter))]
-	public class CellLayout : ICloneable
+	[TypeConverterAttribute(typeof(CellLayout.Converter))]
+	public partial class CellLayout : ICloneable
 	{
 		/// <summary>
 		/// Drawing objects below are cached per layout and rebuilt only by the setters that own

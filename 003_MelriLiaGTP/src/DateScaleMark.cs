@@ -34,14 +34,14 @@ namespace MelriLia.GTP
 			// the limit is hour resolution.
 			if (this.LongIntervall)
 			{
-				if (this.Resolution >=  NonLinearTime.TimeResolution.Week)
+				if (this.Resolution >=  NonLinearTime.TimeResolution.weeks)
 					this.LinePos = this.PixelMidMark;
 				else
 					this.LinePos = this.PixelFarBox;
 			}
 			else
 			{
-				if (this.Resolution >=  NonLinearTime.TimeResolution.Hour)
+				if (this.Resolution >=  NonLinearTime.TimeResolution.hours)
 					this.LinePos = this.PixelMidMark;
 				else
 					this.LinePos = this.PixelFarBox;

@@ -83,7 +83,7 @@ namespace MelriLia.GTP
       }
       set
       {
-        gantt.Grid.RootNodes_DataSource = value;
+        gantt.Grid.RootNodes_DataSource = value as IListSource;
       }
     }
 

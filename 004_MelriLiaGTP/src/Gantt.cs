@@ -997,7 +997,7 @@ namespace MelriLia.GTP
 		/// </summary>
 		protected void OnNodeInsertedEvent(Grid aGrid, NodeEventArgs e)
 		{
-			if (e.EventKind==NodeEventKind.Inserted)
+			if (e.EventKind==CollectionEventKind.insert)
 			{
 				// A GanttRow is only attached to a node that has no payload yet, so a payload that
 				// is already set is kept.

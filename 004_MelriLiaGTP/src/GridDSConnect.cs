@@ -9,24 +9,6 @@ using System.Data;
 
 namespace MelriLia.GTP
 {
-	#region DataSource Connect
-	/// <summary>Arguments used within CellToDSEventHandler and DSToCellEventHandler.
-	/// </summary>
-	public class CellAndDSArgs : System.EventArgs
-	{	
-		/// <summary>The cell that has content <see cref="CellAndDSArgs.Value">Value</see>.
-		/// </summary>
-		public Cell Cell;
-		/// <summary>The type that the default inbuild conversion uses.  You can supply your own <see cref="CellAndDSArgs.Value">Value</see> and type.
-		/// <see>CellToDSEventHandler</see>
-		/// </summary>
-		public System.ComponentModel.PropertyDescriptor PropertyDescriptorInDS;
-		/// <summary>Value can be filled with a different value in a DSToCell event to change the conversion of the DataSource value.  If the value is not
-		/// of type <see cref="CellAndDSArgs.PropertyDescriptorInDS">PropertyDescriptorInDS</see> then the conversion to the DataSource is not done.
-		/// </summary>
-		public Object Value;
-	}
-	#endregion
 
 
 

@@ -8,14 +8,6 @@ using System.Runtime.CompilerServices;
 
 namespace MelriLia.GTP
 {
-	public class ViewDateInformationArgs : EventArgs
-	{
-		public Point Pos;
-		public string Text;
-		public Font Font;
-		public Brush Brush;
-		public bool ContinueDraw;
-	}
 
 	/// <summary>
 	/// Abstrakte Basisklasse, die einen Bereich auf dem Bildschirm repräsentiert, in den
