@@ -91,6 +91,28 @@ namespace MelriLia.GTP{
 		}
 
 		public Cell Cell{ get{return owner;} }
+
+		/// <summary>
+		/// The width the content would like to have in a cell of the given content rectangle.
+		/// </summary>
+		internal virtual int GetDesiredSize(Graphics g, Rectangle cellContentRect){
+			return cellContentRect.Width;
+		}
+
+		bool inEndEdit = false;
+		internal bool InEndEdit(){ return inEndEdit; }
+		internal void EnterEndEdit(){ inEndEdit = true; }
+		internal void LeaveEndEdit(){ inEndEdit = false; }
+
+		/// <summary>
+		/// Removes an edit box from the grid and disposes of it; the caller clears its own reference.
+		/// </summary>
+		internal void DeInit(TextBox editBox){
+			if(editBox == null) return;
+			if(editBox.Parent != null) editBox.Parent.Controls.Remove(editBox);
+			editBox.Dispose();
+			if(owner.GridControl != null) owner.GridControl.Focus();
+		}
 	}
 
 	public partial class BoolCheck : ContentEntity{

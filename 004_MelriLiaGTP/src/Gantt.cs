@@ -428,6 +428,7 @@ namespace MelriLia.GTP
 			TimeItemArea.MouseUp+=new MouseEventHandler(TimeItemArea_MouseUp);
 			TimeItemArea.MouseMove+=new MouseEventHandler(TimeItemArea_MouseMove);
 			TimeItemArea.MouseDown+=new MouseEventHandler(TimeItemArea_MouseDown);
+			TimeItemArea.KeyDown+=new KeyEventHandler(TimeItemArea_KeyDown);
 			// 
 			// dateScaler
 			// 
@@ -1084,11 +1085,14 @@ namespace MelriLia.GTP
 			}
 		}
 
-		internal void DrawTimeItems(System.Drawing.Graphics G, GridNode gridNode, GridNode stopBeforeRow)
+		/// <summary>
+		/// Draws what lies behind the time items: the row stripes, the day stripes, the vertical lines
+		/// and the today line.
+		/// </summary>
+		internal void DrawTimeItemsBackground(System.Drawing.Graphics G, GridNode gridNode, GridNode stopBeforeRow)
 		{				
 			int i=0;
 			
-			GridNode gridNodeSaved=gridNode;
 			// This loop only draws the alternating row background. Items, links and lines are
 			// drawn by the loops and blocks below.
 			if (DrawPyjamas)
@@ -1128,7 +1132,7 @@ namespace MelriLia.GTP
 					// VerticalDayStripes_Days. The array must have 7 entries.
 					if (dsm.Resolution==NonLinearTime.TimeResolution.days
 						&& VerticalDayStripes_Days[(int)dsm.Date.DayOfWeek])
-						G.FillRectangle(hb,Rectangle.FromLTRB(lastPos, 0,dsm.LinePos, TimeItemArea.Height) );
+						G.FillRectangle(hb,Rectangle.FromLTRB(lastPos, TimeItemArea.CalcTop,dsm.LinePos, TimeItemArea.CalcTop+TimeItemArea.CalcHeight) );
 					lastPos=dsm.LinePos;
 				}
 			}
@@ -1143,7 +1147,7 @@ namespace MelriLia.GTP
 					DateScaleMark dsm = DateScaler.ScaleMarkersHigh[j] as DateScaleMark;
 					// A line at pixel 0 would sit on the left border, so it is skipped.
 					if (dsm.LinePos!=0)
-						G.DrawLine(pen,dsm.LinePos,0,dsm.LinePos, TimeItemArea.Height);
+						G.DrawLine(pen,dsm.LinePos,TimeItemArea.CalcTop,dsm.LinePos, TimeItemArea.CalcTop+TimeItemArea.CalcHeight);
 				}
 
 			}
@@ -1157,8 +1161,15 @@ namespace MelriLia.GTP
 				// The pixel position is cut to an int, so the line can be up to one pixel left of
 				// the exact time.
 				int i2 = (int)DateScaler.TimeToPixel(DateTime.Now);
-				G.DrawLine(pen,i2,0,i2, TimeItemArea.Height);
+				G.DrawLine(pen,i2,TimeItemArea.CalcTop,i2, TimeItemArea.CalcTop+TimeItemArea.CalcHeight);
 			}
+		}
+
+		internal void DrawTimeItems(System.Drawing.Graphics G, GridNode gridNode, GridNode stopBeforeRow)
+		{				
+			int i=0;
+			
+			GridNode gridNodeSaved=gridNode;
 			i=0;
 
 			gridNode=gridNodeSaved;

@@ -302,7 +302,7 @@ namespace MelriLia.GTP
 				tdt.NeverMind();
 
 			// With detection off, every item shares one column and the count drops to 0.
-			if(CollisionDetect != true)
+			if(CollisionDetect != true || owningGantt.TurnOffAllCollisionDetect)
 			{
 				subColumnsFromCollisionDetect = 0;
 				this.Invalidate();
@@ -332,7 +332,10 @@ namespace MelriLia.GTP
 				}
 			}
 			//start the thread that computes collision detect.
-			tdt.Start();
+			if(owningGantt.CollisionDetectionSyncron)
+				tdt.Run();
+			else
+				tdt.Start();
 		}
 
 		/// <summary>

@@ -679,7 +679,7 @@ namespace MelriLia.GTP {
 		#endregion
 
 		#region keyHandling
-		private void OnKeyDown(object sender,KeyEventArgs ke) {
+		internal void OnKeyDown(object sender,KeyEventArgs ke) {
 			// Keys.KeyCode masks off the modifier bits, so Shift or Ctrl with an arrow key still
 			// reaches the handler. The handler receives the full KeyData.
 			switch (ke.KeyData & Keys.KeyCode) {

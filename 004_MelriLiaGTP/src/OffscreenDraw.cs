@@ -140,7 +140,7 @@ namespace MelriLia.GTP
 			if (scrolldir != currentScrollDirection)
 			{
 			  this.currentScrollDirection = scrolldir;
-			  if (currentScrollDirection == 0)
+			  if (currentScrollDirection == 0 || logicalDrawingState)
 			    scrollTimer.Enabled = false;
 			  else
 				scrollTimer.Enabled = true;
@@ -340,12 +340,61 @@ namespace MelriLia.GTP
 			// Order matters: background handlers, then the derived drawing, then foreground
 			// handlers, then the watermark on top.
 			g.Clear (this.BackColor);
+			OffscreenBackgroundDrawing(g);
 			if (backgroundPaint != null)
 				backgroundPaint(this, new OffscreenDrawArgs(g));
 			OffscreenDrawing(g);
 			if (foregroundPaint != null)
 				foregroundPaint(this, new OffscreenDrawArgs(g));
 			HandleEval(g);
+		}
+
+		/// <summary>
+		/// Drawn after the background is cleared and before the OnOffscreenPaintBackground handlers.
+		/// </summary>
+		protected virtual void OffscreenBackgroundDrawing(Graphics G)
+		{
+		}
+
+		protected void CallOnOffscreenPaintBackground(Graphics G)
+		{
+			if (backgroundPaint != null)
+				backgroundPaint(this, new OffscreenDrawArgs(G));
+		}
+
+		protected void CallOnOffscreenPaintForeground(Graphics G)
+		{
+			if (foregroundPaint != null)
+				foregroundPaint(this, new OffscreenDrawArgs(G));
+		}
+
+		/// <summary>
+		/// True while the offscreen picture no longer matches the content and waits for a redraw.
+		/// </summary>
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		[Browsable(false)]
+		public bool IsInvalidated
+		{
+			get { return contentChanged; }
+		}
+
+		private bool logicalDrawingState = false;
+
+		/// <summary>
+		/// Switches the control for good to drawing without a window (for example into images on a
+		/// server): no scrollbars and no auto-scroll.
+		/// </summary>
+		public void EnterLogicalDrawingState()
+		{
+			logicalDrawingState = true;
+			scrollTimer.Enabled = false;
+		}
+
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		[Browsable(false)]
+		public bool InLogicalDrawingState
+		{
+			get { return logicalDrawingState; }
 		}
 
 		private bool insideDraw = false;

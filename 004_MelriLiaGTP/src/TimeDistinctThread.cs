@@ -74,6 +74,19 @@ namespace MelriLia.GTP
 			IAsyncResult res = conflictloop.BeginInvoke(new AsyncCallback(CallbackMethod), conflictloop);
 		}
 
+		/// <summary>
+		/// Runs the pass on the calling thread and raises the done event before it returns.
+		/// </summary>
+		public void Run()
+		{
+			if (started)
+				throw new Exception("Already started");
+			ConflictLoop();
+			if (!neverMind)
+				if (colDetHandlers != null)
+					colDetHandlers(this, new EventArgs());
+		}
+
 		EventHandler colDetHandlers;
 
 		public event EventHandler OnCollisionDetectDone

@@ -36,7 +36,7 @@ namespace MelriLia.GTP
 				r.Left + TimeItemTextLayout.Padding.Left,
 				r.Top + TimeItemTextLayout.Padding.Top,
 				r.Right - TimeItemTextLayout.Padding.Width, 
-				r.Bottom + TimeItemTextLayout.Padding.Bottom ); 
+				r.Bottom - TimeItemTextLayout.Padding.Height ); 
 			if (TimeItemTextLayout.OutsideText)
 			{
 				// Works on a copy, so flipping the alignments below leaves the shared layout's

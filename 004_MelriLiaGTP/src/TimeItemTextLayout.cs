@@ -85,7 +85,7 @@ namespace MelriLia.GTP
 
 		internal StringFormat TextFormat
 		{
-			get {return textFormat;}
+			get {if (textFormat == null) CreateFormat(); return textFormat;}
 		}
 
 

@@ -1,0 +1,13 @@
+namespace MelriLia.GTP
+{
+	/// <summary>
+	/// Design-time nag, shown through the licence provider.
+	/// </summary>
+	internal static class NaggerLogic
+	{
+		internal static void ActuallyNag()
+		{
+			LicenseProvider.ShowNag();
+		}
+	}
+}
