@@ -34,7 +34,7 @@ namespace GanttExample
 			GridNode parts = AddRow(gantt, build, "Parts", false, Start.AddDays(9));
 			GridNode test = AddRow(gantt, null, "Test", false, Start.AddDays(18));
 
-			AddItem(design, 0, 1, 6, Color.SteelBlue, Color.LightSteelBlue, BrushKind.GradientVertical, TimeItemStyle.Square, "Design");
+			AddItem(design, 0, 1, 6, Color.SteelBlue, Color.LightSteelBlue, BrushKind.GradientVertical, TimeItemStyle.Square, null);
 			TimeItem sketchItem = AddItem(sketch, 0, 1, 3, Color.Orange, Color.Yellow, BrushKind.GradientHorizontal, TimeItemStyle.Square, null);
 			AddItem(review, 0, 5, 5.5, Color.DarkRed, Color.Red, BrushKind.Solid, TimeItemStyle.Romb, null);
 			AddItem(build, 0, 6, 14, Color.SeaGreen, Color.LightGreen, BrushKind.HatchBrush, TimeItemStyle.Span, "Build");
