@@ -40,10 +40,38 @@ namespace MelriLia.GTP
 		{
 		}
 
+		PanButton panBackward, panForward;
+
 		protected override void SetUp()
 		{
 			base.SetUp();
 			Resize += new EventHandler(DateScaler_Resize);
+			panBackward = new PanButton(PanButton.PanDirection.backward);
+			panForward = new PanButton(PanButton.PanDirection.forward);
+			foreach (PanButton button in new PanButton[] {panBackward, panForward})
+			{
+				button.Size = new Size(16, 14);
+				button.PanEvent += new PanButton.PanEventHandler(OnPan);
+				Controls.Add(button);
+			}
+			panForward.Anchor = AnchorStyles.Top | AnchorStyles.Right;
+		}
+
+		/// <summary>
+		/// A held pan button moves the span earlier or later by a twentieth, a tenth or a fifth of it,
+		/// by its speed. It is raised on the button's own thread.
+		/// </summary>
+		void OnPan(object sender, PanEventArgs pe)
+		{
+			if (InvokeRequired)
+			{
+				BeginInvoke(new PanButton.PanEventHandler(OnPan), new object[] {sender, pe});
+				return;
+			}
+			int divisor = pe.Panorate == PanEventArgs.PanSpeed.slow ? 20 : pe.Panorate == PanEventArgs.PanSpeed.medium ? 10 : 5;
+			TimeSpan step = TimeSpan.FromTicks((stopTime - startTime).Ticks / divisor);
+			if (sender == panBackward) step = -step;
+			SetSpan(startTime + step, stopTime + step);
 		}
 
 		#region span and bounds
@@ -147,6 +175,8 @@ namespace MelriLia.GTP
 		/// </summary>
 		void DateScaler_Resize(object sender, EventArgs e)
 		{
+			panBackward.Location = new Point(0, 0);
+			panForward.Location = new Point(Math.Max(Width - panForward.Width, 0), 0);
 			if (lastWidth > 0 && Width > 0 && Width != lastWidth && resizeType != ResizingType.StartAndStopLocked)
 			{
 				double anchor = 0;
@@ -484,7 +514,7 @@ namespace MelriLia.GTP
 			using (SolidBrush spanBrush = new SolidBrush(spanTextColor))
 			{
 				ViewDateInformationArgs info = new ViewDateInformationArgs();
-				info.Pos = new Point(CalcLeft + 2, CalcTop + 1);
+				info.Pos = new Point(CalcLeft + 18, CalcTop + 1);
 				info.Text = startTime.ToString("g") + " - " + stopTime.ToString("g");
 				info.Font = spanTextFont;
 				info.Brush = spanBrush;

@@ -1,0 +1,142 @@
+using System;
+using System.Drawing;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using MelriLia.GTP;
+using Xunit;
+
+namespace MelriLia.GTP.Tests
+{
+    public class MouseAndKeyboardTests
+    {
+        /// <summary>Hands an event to a control's own On… method, as the control receives it from Windows Forms.</summary>
+        static void Send(Control control, string method, EventArgs e)
+        {
+            typeof(Control).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { e.GetType() }, null)
+                .Invoke(control, new object[] { e });
+        }
+
+        static void Drag(Control control, Point from, Point to, int clicks = 1)
+        {
+            Send(control, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, clicks, from.X, from.Y, 0));
+            Send(control, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, to.X, to.Y, 0));
+            Send(control, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, to.X, to.Y, 0));
+        }
+
+        static Gantt DrawnGantt()
+        {
+            Gantt gantt = GanttDrawingTests.ExampleGantt();
+            GanttDrawingTests.DrawTimeItemArea(gantt).Dispose();
+            return gantt;
+        }
+
+        static TimeItem Item(GridNode node) { return GanttRow.FromGridNode(node).Layers[0][0]; }
+
+        static Point Middle(Rectangle r) { return new Point(r.Left + r.Width / 2, r.Top + r.Height / 2); }
+
+        [Fact]
+        public void DragMovesATimeItemByTheDraggedTimeOntoAnotherRow()
+        {
+            Gantt gantt = DrawnGantt();
+            GridNode design = gantt.Grid.RootNodes[0];
+            TimeItem sketch = Item(design.SubNodes[0]);
+            DateTime start = sketch.Start, stop = sketch.Stop;
+            Point from = Middle(sketch.DrawRect());
+            Point to = new Point(from.X + 60, GanttRow.FromGridNode(design.SubNodes[1]).Rect().Top + 5);
+            TimeSpan moved = gantt.DateScaler.PixelToTime(to.X) - gantt.DateScaler.PixelToTime(from.X);
+            Drag(gantt.TimeItemArea, from, to);
+            Assert.Equal(start + moved, sketch.Start);
+            Assert.Equal(stop + moved, sketch.Stop);
+            Assert.Same(GanttRow.FromGridNode(design.SubNodes[1]), sketch.Layer.Layers.GanttRow);
+        }
+
+        [Fact]
+        public void EdgeDragResizesAndARefusedMoveStaysPut()
+        {
+            Gantt gantt = DrawnGantt();
+            TimeItem design = Item(gantt.Grid.RootNodes[0]);
+            DateTime start = design.Start, stop = design.Stop;
+            Rectangle r = design.DrawRect();
+            Point east = new Point(r.Right - 1, r.Top + r.Height / 2);
+            TimeSpan moved = gantt.DateScaler.PixelToTime(east.X + 40) - gantt.DateScaler.PixelToTime(east.X);
+            Drag(gantt.TimeItemArea, east, new Point(east.X + 40, east.Y));
+            Assert.Equal(start, design.Start);
+            Assert.Equal(stop + moved, design.Stop);
+
+            gantt.OnTimeItem_BeforeMove += (sender, e) => e.Allow = false;
+            Drag(gantt.TimeItemArea, Middle(design.DrawRect()), new Point(Middle(design.DrawRect()).X + 50, Middle(r).Y));
+            Assert.Equal(start, design.Start);
+        }
+
+        [Fact]
+        public void LinkDragMakesOneLink()
+        {
+            Gantt gantt = DrawnGantt();
+            int links = gantt.TimeItemLinks.Count;
+            gantt.EnterLinkCreateMode(true);
+            TimeItem design = Item(gantt.Grid.RootNodes[0]), build = Item(gantt.Grid.RootNodes[1]);
+            Drag(gantt.TimeItemArea, Middle(design.DrawRect()), Middle(build.DrawRect()));
+            Assert.Equal(links + 1, gantt.TimeItemLinks.Count);
+            Assert.Same(design, gantt.TimeItemLinks[links].Start);
+            Assert.Same(build, gantt.TimeItemLinks[links].Target);
+        }
+
+        [Fact]
+        public void HeaderEdgeDragResizesAColumnAndTreeBoxClickCollapses()
+        {
+            Gantt gantt = DrawnGantt();
+            Grid grid = gantt.Grid;
+            GridColumn task = grid.Columns[0];
+            int width = task.Width;
+            Rectangle header = task.ColumnCell.CellRect;
+            Drag(grid, new Point(header.Right, header.Top + 5), new Point(header.Right + 30, header.Top + 5));
+            Assert.Equal(width + 30, task.Width);
+
+            GanttDrawingTests.DrawTimeItemArea(gantt).Dispose();
+            GridNode design = grid.RootNodes[0];
+            Cell cell = design.GetCell(0);
+            Rectangle c = cell.CellRect;
+            Point box = new Point(c.Left + cell.Layout.Spacing.Left + cell.Layout.Padding.Left + 7, c.Top + c.Height / 2);
+            Assert.True(design.Expanded);
+            Drag(grid, box, box);
+            Assert.False(design.Expanded);
+        }
+
+        [Fact]
+        public void TextEditEndsWithTheNewValueAndCheckBoxClickToggles()
+        {
+            Gantt gantt = DrawnGantt();
+            Grid grid = gantt.Grid;
+            Cell text = grid.RootNodes[1].GetCell(0);
+            Point p = Middle(text.CellRect);
+            Drag(grid, p, p, 2);
+            TextBox editor = (TextBox)grid.CurrentEditor;
+            editor.Text = "Assemble";
+            Send(editor, "OnKeyDown", new KeyEventArgs(Keys.Enter));
+            Assert.Equal("Assemble", text.Content.Value);
+            Assert.Null(grid.CurrentEditor);
+
+            Cell check = grid.RootNodes[1].GetCell(1);
+            Rectangle c = check.CellRect;
+            Point box = new Point(c.Left + check.Layout.Spacing.Left + check.Layout.Padding.Left + 7, c.Top + c.Height / 2);
+            Drag(grid, box, box);
+            Assert.Equal(true, check.Content.Value);
+        }
+
+        [Fact]
+        public void PanEventMovesTheShownSpan()
+        {
+            Gantt gantt = DrawnGantt();
+            DateTime start = gantt.DateScaler.StartTime;
+            PanButton forward = null;
+            foreach (Control c in gantt.DateScaler.Controls)
+                if (c is PanButton && (c.Anchor & AnchorStyles.Right) != 0) forward = (PanButton)c;
+            Send(forward, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 2, 2, 0));
+            Thread.Sleep(150);
+            Send(forward, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 2, 2, 0));
+            Assert.True(gantt.DateScaler.StartTime > start);
+            Assert.Equal(TimeSpan.FromDays(21), gantt.DateScaler.StopTime - gantt.DateScaler.StartTime);
+        }
+    }
+}
