@@ -554,9 +554,9 @@ namespace MelriLia.GTP
 				GanttRow gr = GanttRow.FromGridNode(gridNode);
 				System.Drawing.Rectangle rect = gr.Rect();
 				// Rows are searched top down, and the first row whose rectangle holds y is
-				// returned. The x value 0 only has to fall inside the rectangle, so this test
-				// checks the vertical position alone.
-				if (rect.Contains(0,y)) return gr; //required
+				// returned. The row's own left edge is used for x, so this test checks the
+				// vertical position alone.
+				if (rect.Contains(rect.Left,y)) return gr; //required
 				// A row whose Top is -1 marks the end of the visible rows. The walk stops there,
 				// so rows below the view are never returned and the search does not run through
 				// the whole tree.

@@ -222,7 +222,7 @@ namespace MelriLia.GTP
 			Rectangle window = targetCell.CellRect;
 			if(window.Top == -1)
 				return new Rectangle(-1,-1,-1,-1);//this row is not visible
-			Rectangle rect = new Rectangle(owningGantt.TimeItemArea.CalcLeft,window.Top - scroll,owningGantt.TimeItemArea.CalcLeft + owningGantt.TimeItemArea.CalcWidth,window.Height);
+			Rectangle rect = new Rectangle(owningGantt.TimeItemArea.CalcLeft,window.Top - scroll,owningGantt.TimeItemArea.CalcWidth,window.Height);
 			return rect;
 
 		}

@@ -140,12 +140,15 @@ namespace MelriLia.GTP
 
 		internal void Wire()
 		{
+			// Reading BindingContext can make the form's context and raise BindingContextChanged, so
+			// it is read before the handler is attached, or Wire would run twice.
+			System.Windows.Forms.BindingContext bindingContext = this.Grid.BindingContext;
 			// Removing before adding keeps exactly one subscription however often Wire runs.
 			this.Grid.BindingContextChanged -= new System.EventHandler(this.GridBindingContextChanged);
 			this.Grid.BindingContextChanged += new System.EventHandler(this.GridBindingContextChanged);
 			// With no binding context nothing is wired; GridBindingContextChanged runs Wire again
 			// once one is set.
-			if ( this.Grid.BindingContext != null)
+			if ( bindingContext != null)
 			{
 				// The cast throws if the binding context returns a manager that is not a
 				// CurrencyManager.
@@ -246,7 +249,7 @@ namespace MelriLia.GTP
 				{
 					System.ComponentModel.PropertyDescriptor prop = this.currencyManager.GetItemProperties()[this.gridStructure.Columns[x].DataSourceColumnIndex];
 					// only do this if the object is editable - otherwise it'll fail!
-                    if (this.DataSource.GetList()[y] is System.ComponentModel.IEditableObject)
+                    if (this.currencyManager.List[y] is System.ComponentModel.IEditableObject)
                     {
 						object val = value;
 						if (this.beforeCellToDS != null) 
@@ -285,10 +288,10 @@ namespace MelriLia.GTP
 						// only do this if the value has the correct type
 						if ((val == null ) || (val.GetType() == prop.PropertyType))
 						{
-							((System.ComponentModel.IEditableObject)this.DataSource.GetList()[y]).BeginEdit();
+							((System.ComponentModel.IEditableObject)this.currencyManager.List[y]).BeginEdit();
 							try 
 							{
-                                prop.SetValue(this.DataSource.GetList()[y], val);
+                                prop.SetValue(this.currencyManager.List[y], val);
 							}
 							finally
 							{
@@ -297,7 +300,7 @@ namespace MelriLia.GTP
 								updatingRowState ++;	// prevent from propagating updates back to grid during UpdateRowContent
 								try
 								{
-                                    ((System.ComponentModel.IEditableObject)this.DataSource.GetList()[y]).EndEdit();
+                                    ((System.ComponentModel.IEditableObject)this.currencyManager.List[y]).EndEdit();
 								}
 								finally
 								{
@@ -436,8 +439,8 @@ namespace MelriLia.GTP
 						bool doAdd = true;
 						// A DataRowView that is still new is a pending AddNew row and is not shown
 						// until it is committed.
-						if (DataSource.GetList()[e.NewIndex] is System.Data.DataRowView) 
-							doAdd = !((System.Data.DataRowView)DataSource.GetList()[e.NewIndex]).IsNew;
+						if (this.currencyManager.List[e.NewIndex] is System.Data.DataRowView) 
+							doAdd = !((System.Data.DataRowView)this.currencyManager.List[e.NewIndex]).IsNew;
 						if (doAdd)
 							if ( e.NewIndex > (gridNodes.Count - 1)) 
 							{

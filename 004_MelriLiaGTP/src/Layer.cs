@@ -146,8 +146,8 @@ namespace MelriLia.GTP
 		/// </summary>
 		public string DataMember
 		{
-			get { return timeItemDataConnect.DataMember; }
-			set { timeItemDataConnect.DataMember = value; }
+			get { return EnsuredTimeItemDataConnect().DataMember; }
+			set { EnsuredTimeItemDataConnect().DataMember = value; }
 		}
 
 		/// <summary>

@@ -122,12 +122,13 @@ namespace MelriLia.GTP
     /// </summary>
     internal void Wire()
     {
+      BindingContext bindingContext = Gantt.BindingContext; //Read first: making the form's context raises BindingContextChanged.
       // Removing before adding keeps the handler attached only once when Wire runs repeatedly.
       Gantt.BindingContextChanged -= GanttBindingContextChanged; //To be sure that we remove the event if it is installed twice...
       Gantt.BindingContextChanged += GanttBindingContextChanged;
       // With no BindingContext yet, the connection waits for BindingContextChanged to call Wire
       // again.
-      if (Gantt.BindingContext != null)
+      if (bindingContext != null)
       {
         if (dataMember != null) currencyManager = (CurrencyManager)Gantt.BindingContext[dataSource, dataMember];
         else
@@ -224,7 +225,7 @@ namespace MelriLia.GTP
     private void SetDsValue(PropertyDescriptor pd, int y, TimeItem ti, DateTime val)
     {
       // Rows that do not implement IEditableObject are silently not written.
-      var ieo = DataSource.GetList()[y] as IEditableObject;
+      var ieo = currencyManager.List[y] as IEditableObject;
       if (ieo != null)
       {
         object val2 = val;
@@ -241,7 +242,7 @@ namespace MelriLia.GTP
         ieo.BeginEdit();
         try
         {
-          pd.SetValue(DataSource.GetList()[y], val2);
+          pd.SetValue(currencyManager.List[y], val2);
         }
         finally
         {
@@ -264,17 +265,17 @@ namespace MelriLia.GTP
         currencyManager.Position = y;
 
         //Start
-        if (layer.NameInDS_Start != "")
+        if (!string.IsNullOrEmpty(layer.NameInDS_Start))
         {
           PropertyDescriptor pd = currencyManager.GetItemProperties()[layer.NameInDS_Start];
-          SetDsValue(pd, y, aTimeItem, aStart);
+          if (pd != null) SetDsValue(pd, y, aTimeItem, aStart);
         }//if
 
         //Stop
-        if (layer.NameInDS_Stop != "")
+        if (!string.IsNullOrEmpty(layer.NameInDS_Stop))
         {
           PropertyDescriptor pd = currencyManager.GetItemProperties()[layer.NameInDS_Stop];
-          SetDsValue(pd, y, aTimeItem, aStop);
+          if (pd != null) SetDsValue(pd, y, aTimeItem, aStop);
         }//if
       } //if
     }//UpdateValue
