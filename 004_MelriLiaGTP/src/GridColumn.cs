@@ -255,6 +255,17 @@ namespace MelriLia.GTP
             }
 		}
 
+		private bool sortEnable = false;
+		/// <summary>
+		/// Whether the rows may be sorted by this column (the web control then offers a sort link on
+		/// its header).
+		/// </summary>
+		public bool SortEnable
+		{
+			get{return sortEnable;}
+			set{sortEnable=value;}
+		}
+
 		public bool ReadOnly
 		{
 			get

@@ -58,16 +58,16 @@ namespace Sample2
 
             Gantt_ASP1.Gantt.Grid.RootNodes.Clear();
             GridNode _gn1 = AddDemoRow(null, "High", "x1", "");
-            AddDemoTimeItem(_gn1, 1, 10, Color.Azure, Color.Aquamarine, TimeItemStyle.InsetRect);
+            AddDemoTimeItem(_gn1, 1, 10, Color.Azure, Color.Aquamarine, TimeItemStyle.Square);
             GridNode _gn11 = AddDemoRow(_gn1, "High", "x11", "");
-            AddDemoTimeItem(_gn11, 5, 13, Color.Brown, Color.BurlyWood, TimeItemStyle.Rect);
+            AddDemoTimeItem(_gn11, 5, 13, Color.Brown, Color.BurlyWood, TimeItemStyle.Square);
             GridNode _gn12 = AddDemoRow(_gn1, "High", "x12", "");
-            AddDemoTimeItem(_gn12, 5, 13, Color.Brown, Color.BurlyWood, TimeItemStyle.Rect);
+            AddDemoTimeItem(_gn12, 5, 13, Color.Brown, Color.BurlyWood, TimeItemStyle.Square);
             GridNode _gn13 = AddDemoRow(_gn1, "High", "x13", "");
-            AddDemoTimeItem(_gn13, 5, 5, Color.Brown, Color.BurlyWood, TimeItemStyle.Rect);
-            AddDemoTimeItem(_gn13, 11, 17, Color.Brown, Color.BurlyWood, TimeItemStyle.Rect);
+            AddDemoTimeItem(_gn13, 5, 5, Color.Brown, Color.BurlyWood, TimeItemStyle.Square);
+            AddDemoTimeItem(_gn13, 11, 17, Color.Brown, Color.BurlyWood, TimeItemStyle.Square);
             GridNode _gn14 = AddDemoRow(_gn1, "High", "x14", "");
-            AddDemoTimeItem(_gn14, 11, 1, Color.Black, Color.DarkGray, TimeItemStyle.Diamond);
+            AddDemoTimeItem(_gn14, 11, 1, Color.Black, Color.DarkGray, TimeItemStyle.Romb);
             GridNode _gn15 = AddDemoRow(_gn1, "High", "x15", "");
             GridNode _gn2 = AddDemoRow(null, "High", "x2", "");
             GridNode _gn3 = AddDemoRow(null, "High", "x3", "");
@@ -267,7 +267,7 @@ namespace Sample2
             _GridColumn1.SortEnable = false;
             _GridColumn1.Title = "Col1";
             _GridColumn1.Tree = false;
-            _GridColumn1.Type = CellType.Text;
+            _GridColumn1.Type = CellType.SingleText;
             _GridColumn1.Width = 50;
             _GridColumn2.AllowMove = true;
             _GridColumn2.AllowResize = true;
@@ -280,7 +280,7 @@ namespace Sample2
             _GridColumn2.SortEnable = false;
             _GridColumn2.Title = "Tree";
             _GridColumn2.Tree = true;
-            _GridColumn2.Type = CellType.Text;
+            _GridColumn2.Type = CellType.SingleText;
             _GridColumn2.Width = 50;
             _GridColumn3.AllowMove = true;
             _GridColumn3.AllowResize = true;
@@ -293,7 +293,7 @@ namespace Sample2
             _GridColumn3.SortEnable = false;
             _GridColumn3.Title = "Col3";
             _GridColumn3.Tree = false;
-            _GridColumn3.Type = CellType.Text;
+            _GridColumn3.Type = CellType.SingleText;
             _GridColumn3.Width = 50;
             gantt_ASPSettings1.Gantt.GridProperties.Columns.Add(_GridColumn1);
             gantt_ASPSettings1.Gantt.GridProperties.Columns.Add(_GridColumn2);

@@ -1,0 +1,1 @@
+<%@ Page language="c#" Codebehind="GTPImg.aspx.cs" AutoEventWireup="false" Inherits="MelriLia.GTP.WEB.GTPImg" %>

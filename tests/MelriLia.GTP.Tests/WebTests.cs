@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Specialized;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace MelriLia.GTP.Tests
+{
+    /// <summary>The sample site served as the README says (002_Sample2/host/site.sh), on its own ports.</summary>
+    public class Site : IDisposable
+    {
+        static int next = 0;
+        readonly string script, runDir;
+        readonly int httpPort;
+        public readonly string Url;
+
+        public Site()
+        {
+            int n = next++;
+            httpPort = 18080 + n;
+            string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", ".."));
+            script = Path.Combine(root, "002_Sample2", "host", "site.sh");
+            runDir = Path.Combine(Path.GetTempPath(), "MelriLia.GTP.Tests.site" + n);
+            Url = "http://127.0.0.1:" + httpPort + "/";
+            Assert.Equal(0, Run("start"));
+        }
+
+        int Run(string verb)
+        {
+            var info = new ProcessStartInfo("bash", "\"" + script + "\" " + verb) { UseShellExecute = false, RedirectStandardOutput = true };
+            info.EnvironmentVariables["HTTP_PORT"] = httpPort.ToString();
+            info.EnvironmentVariables["FCGI_PORT"] = (httpPort + 1000).ToString();
+            info.EnvironmentVariables["DISPLAY_NUMBER"] = (90 + httpPort % 10).ToString();
+            info.EnvironmentVariables["RUN_DIR"] = runDir;
+            using (Process p = Process.Start(info))
+            {
+                p.StandardOutput.ReadToEnd();
+                p.WaitForExit();
+                return p.ExitCode;
+            }
+        }
+
+        public void Dispose() { Run("stop"); }
+
+        public string Get(string path) { using (var web = new WebClient()) return web.DownloadString(Url + path); }
+
+        public byte[] GetBytes(string path) { using (var web = new WebClient()) return web.DownloadData(Url + path); }
+
+        /// <summary>Posts the page back as its form does when an area calls __doPostBack.</summary>
+        public string PostBack(string html, string argument)
+        {
+            var fields = new NameValueCollection();
+            foreach (Match m in Regex.Matches(html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+                fields[m.Groups[1].Value] = WebUtility.HtmlDecode(m.Groups[2].Value);
+            fields["__EVENTTARGET"] = "Gantt_ASP1";
+            fields["__EVENTARGUMENT"] = argument;
+            using (var web = new WebClient())
+                return Encoding.UTF8.GetString(web.UploadValues(Url + "WebForm1.aspx", fields));
+        }
+    }
+
+    public class WebTests : IClassFixture<Site>
+    {
+        readonly Site site;
+        public WebTests(Site site) { this.site = site; }
+
+        internal static MatchCollection RowImages(string html)
+        {
+            return Regex.Matches(html, "<img src=\"(MelriLia/GTP/WEB/GTPImg.aspx\\?filename=[^\"]+)\" usemap=\"#Gantt_ASP1_([0-9_]+)\"");
+        }
+
+        static TimeSpan ShownSpan(string html)
+        {
+            Match m = Regex.Match(html, "usemap=\"#Gantt_ASP1_scale\"[^>]* title=\"([^\"]+) - ([^\"]+)\"");
+            return DateTime.Parse(m.Groups[2].Value) - DateTime.Parse(m.Groups[1].Value);
+        }
+
+        [Fact]
+        public void PageShowsOneRowImageForEachShownRowWithItsItemsDrawn()
+        {
+            string html = site.Get("WebForm1.aspx");
+            MatchCollection rows = RowImages(html);
+            Assert.Equal(31, rows.Count);
+            Assert.Equal("0", rows[0].Groups[2].Value);
+            using (Bitmap image = new Bitmap(new MemoryStream(site.GetBytes(WebUtility.HtmlDecode(rows[0].Groups[1].Value)))))
+            {
+                Match area = Regex.Match(html, "<area shape=\"rect\" coords=\"(\\d+),(\\d+),(\\d+),(\\d+)\"[^>]*TimeItem\\|0\\|");
+                int x = (int.Parse(area.Groups[1].Value) + int.Parse(area.Groups[3].Value)) / 2;
+                int y = (int.Parse(area.Groups[2].Value) + int.Parse(area.Groups[4].Value)) / 2;
+                Color c = image.GetPixel(x, y);
+                Assert.True(c.G > 200 && c.B > 200 && c.R < 230, c.ToString());
+                Color outside = image.GetPixel(int.Parse(area.Groups[3].Value) + 10, y);
+                Assert.NotEqual(c, outside);
+            }
+        }
+
+        [Fact]
+        public void ScaleAreasZoomInAndOut()
+        {
+            string html = site.Get("WebForm1.aspx");
+            string zoomedIn = site.PostBack(html, "ScaleInc|");
+            Assert.True(ShownSpan(zoomedIn) < ShownSpan(html));
+            string zoomedOut = site.PostBack(zoomedIn, "ScaleDec|");
+            Assert.True(ShownSpan(zoomedOut) > ShownSpan(zoomedIn));
+        }
+
+        [Fact]
+        public void NodeButtonCollapsesX1AndItsFiveChildrenLeave()
+        {
+            string html = site.Get("WebForm1.aspx");
+            string collapsed = site.PostBack(html, "GridNodeButton|0");
+            Assert.Equal(RowImages(html).Count - 5, RowImages(collapsed).Count);
+            Assert.Contains(">x11<", html);
+            Assert.DoesNotContain(">x11<", collapsed);
+            Assert.DoesNotContain(">x15<", collapsed);
+            Assert.Contains(">x2<", collapsed);
+        }
+    }
+
+    public class GetImageTests : IClassFixture<Site>
+    {
+        readonly Site site;
+        public GetImageTests(Site site) { this.site = site; }
+
+        [Fact]
+        public void GetImageAnswersAMissWithItsOwnImageAndServesACachedOne()
+        {
+            using (Bitmap miss = new Bitmap(new MemoryStream(site.GetBytes("GetImage.axd?filename=nothing.png"))))
+                Assert.Equal(new Size(300, 50), miss.Size);
+            string html = site.Get("WebForm1.aspx");
+            string name = Regex.Match(html, "GTPImg.aspx\\?filename=([^\"]+)\" usemap=\"#Gantt_ASP1_0\"").Groups[1].Value;
+            byte[] cached = site.GetBytes("GetImage.axd?filename=" + name);
+            Assert.Equal(site.GetBytes("MelriLia/GTP/WEB/GTPImg.aspx?filename=" + name), cached);
+            using (Bitmap row = new Bitmap(new MemoryStream(cached)))
+                Assert.Equal(19, row.Height);
+        }
+    }
+}
