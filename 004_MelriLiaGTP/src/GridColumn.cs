@@ -761,7 +761,7 @@ namespace MelriLia.GTP
 			{
 				GridColumn lTestGridColumn=value as GridColumn;
 				lTestGridColumn.Nodes=Nodes;
-				Nodes.AddColumn(lTestGridColumn);
+				Nodes.AddColumn(index, lTestGridColumn);
 			}
 			SumWidth();
 			GridChanged();

@@ -369,17 +369,18 @@ namespace MelriLia.GTP
 
 		public void MoveNode(GridNode aNewParent, Int32 aNewPos)
 		{
-			GridNodes lTargetList=SubNodes; //only if its being moved out of the parent
+			GridNodes lOwningList=OwningCollection;
+			GridNodes lTargetList=lOwningList; //only if its being moved out of the parent
 			if (aNewParent != parentNode)
 				if (aNewParent != null)
 					lTargetList = aNewParent.SubNodes;
 				else
 					lTargetList = GridControl.GridStructure.RootNodes;
 
-			SubNodes.Remove(SubNodes.IndexOf(this));
-			lTargetList.Add(this);
+			lOwningList.Remove(lOwningList.IndexOf(this));
+			lTargetList.Insert(Math.Max(0, Math.Min(aNewPos, lTargetList.Count)), this);
 
-			SubNodes.NodeOutOfDate(null);
+			lOwningList.NodeOutOfDate(null);
 			lTargetList.NodeOutOfDate(this);
 		}
 		

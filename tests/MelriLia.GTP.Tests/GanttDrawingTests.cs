@@ -79,5 +79,26 @@ namespace MelriLia.GTP.Tests
             Assert.Equal(NonLinearTime.TimeResolution.months, ((DateScaleMark)scaler.ScaleMarkersLow[0]).Resolution);
             Assert.Equal(12, scaler.ScaleMarkersLow.Count);
         }
+
+        [Fact]
+        public void MovedNodesAndInsertedColumnsKeepTheirPlaces()
+        {
+            Gantt gantt = ExampleGantt();
+            GridNode design = gantt.Grid.RootNodes[0], build = gantt.Grid.RootNodes[1];
+            GridNode review = design.SubNodes[1];
+            review.MoveNode(design, 0);
+            Assert.Same(review, design.SubNodes[0]);
+            Assert.Equal(2, design.SubNodes.Count);
+            review.MoveNode(build, 0);
+            Assert.Same(review, build.SubNodes[0]);
+            Assert.Same(build, review.ParentNode);
+            Assert.Single(design.SubNodes);
+
+            GridColumn note = gantt.Grid.Columns.InsertNew(1, CellType.SingleText);
+            Assert.Same(note, gantt.Grid.Columns[1]);
+            Assert.Same(note, design.GetCell(1).Column);
+            Assert.Same(note, review.GetCell(1).Column);
+            Assert.Equal("Sketch", design.SubNodes[0].GetCell(0).Content.Value);
+        }
     }
 }
