@@ -1093,8 +1093,8 @@ namespace MelriLia.GTP
 		{				
 			int i=0;
 			
-			// This loop only draws the alternating row background. Items, links and lines are
-			// drawn by the loops and blocks below.
+			// This loop only draws the alternating row background. The lines are drawn by the
+			// blocks below, the items and links by DrawTimeItems.
 			if (DrawPyjamas)
 			while (gridNode!=null)
 			{

@@ -197,7 +197,7 @@ namespace MelriLia.GTP.WEB
 			args.Row = GanttRow.FromGridNode(node);
 			args.X = x;
 			args.Y = y;
-			DrawPage(gantt, delegate(Bitmap page, List<GanttRowASP> rows, Dictionary<GridNode, GanttRowASP> byNode)
+			DrawPage(gantt, delegate(Bitmap page, Dictionary<GridNode, GanttRowASP> byNode)
 			{
 				GanttRowASP row;
 				if (!byNode.TryGetValue(node, out row)) return;
@@ -254,7 +254,7 @@ namespace MelriLia.GTP.WEB
 		#endregion
 
 		#region drawing
-		delegate void PageUse(Bitmap page, List<GanttRowASP> rows, Dictionary<GridNode, GanttRowASP> byNode);
+		delegate void PageUse(Bitmap page, Dictionary<GridNode, GanttRowASP> byNode);
 
 		/// <summary>
 		/// Prints the whole Gantt (every shown row) onto one page bitmap through the Gantt's print path,
@@ -267,7 +267,6 @@ namespace MelriLia.GTP.WEB
 			using (Graphics g = Graphics.FromImage(measure))
 				foreach (GridNode node in gantt.Grid.GridStructure.VisibleNodes)
 					height += node.GetHeight(g) + 2;
-			List<GanttRowASP> rows = new List<GanttRowASP>();
 			Dictionary<GridNode, GanttRowASP> byNode = new Dictionary<GridNode, GanttRowASP>();
 			using (Bitmap page = new Bitmap(Math.Max(gantt.Width, 1), height))
 			using (Graphics g = Graphics.FromImage(page))
@@ -285,10 +284,9 @@ namespace MelriLia.GTP.WEB
 						if (r.Top == -1 || r.Height <= 0) break;
 						GanttRowASP row = new GanttRowASP();
 						row.Rect = r;
-						rows.Add(row);
 						byNode[node] = row;
 					}
-					use(page, rows, byNode);
+					use(page, byNode);
 				}
 				finally
 				{
@@ -397,7 +395,7 @@ namespace MelriLia.GTP.WEB
 			HttpRuntime.Cache["isRuntime"] = true;
 			HttpRuntime.Cache["StoreTemporaryImagesOnDisk"] = StoreTemporaryImagesOnDisk;
 			GridColumns columns = gantt.Grid.Columns;
-			DrawPage(gantt, delegate(Bitmap page, List<GanttRowASP> rows, Dictionary<GridNode, GanttRowASP> byNode)
+			DrawPage(gantt, delegate(Bitmap page, Dictionary<GridNode, GanttRowASP> byNode)
 			{
 				int left = gantt.GridWidth, width = page.Width - left, scaleHeight = gantt.DateScalerHeight;
 				w.Write("<div id=\"{0}\"><table cellspacing=\"0\" cellpadding=\"0\" style=\"border-collapse:collapse;table-layout:fixed\">", ClientID);
