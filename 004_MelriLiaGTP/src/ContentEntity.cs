@@ -65,6 +65,7 @@ namespace MelriLia.GTP{
 			be.Cell = owner;
 			be.editAllowed = !owner.Column.ReadOnly;			
 			owner.GridControl.GenerateBeforeEditEvent(be);
+			owner.GridControl.pickValueWindowWanted = be.ShowEditPickValueWindow;
 			return be.editAllowed;
 		}	
 	

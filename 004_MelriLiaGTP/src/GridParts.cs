@@ -130,6 +130,24 @@ namespace MelriLia.GTP
 		{
 			CurrentEditor = editor;
 			currentEditorOwner = editor == null ? null : owner;
+			if (editor is TextBox && pickValueWindowWanted)
+				((TextBox)editor).TextChanged += new EventHandler(EditorTextChanged);
+			else if (editor == null && editPickValueWindow != null)
+				editPickValueWindow.Hide();
+		}
+
+		/// <summary>
+		/// Set by the BeforeEdit event (ShowEditPickValueWindow): the next editor offers the column's
+		/// values that start with its text in the EditPickValueWindow.
+		/// </summary>
+		internal bool pickValueWindowWanted;
+
+		void EditorTextChanged(object sender, EventArgs e)
+		{
+			if (CurrentEditor != sender)
+				return;
+			EditPickValueWindow.AutoPopulate(this);
+			EditPickValueWindow.Visible = EditPickValueWindow.ContainsValues;
 		}
 
 		internal EditPickValueWindow EditPickValueWindow

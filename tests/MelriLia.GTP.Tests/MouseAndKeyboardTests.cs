@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -137,6 +138,30 @@ namespace MelriLia.GTP.Tests
             Send(forward, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 2, 2, 0));
             Assert.True(gantt.DateScaler.StartTime > start);
             Assert.Equal(TimeSpan.FromDays(21), gantt.DateScaler.StopTime - gantt.DateScaler.StartTime);
+        }
+
+        [Fact]
+        public void MultiTextEditPicksAValueFromThePickValueWindow()
+        {
+            Gantt gantt = new Gantt();
+            gantt.Size = new Size(600, 300);
+            Grid grid = gantt.Grid;
+            grid.Columns.AddNew(CellType.MultiText).Width = 120;
+            foreach (string text in new[] { "Sketch", "Ship", "Plan" })
+                grid.RootNodes.AddNode().GetCell(0).Content.Value = text;
+            grid.OnBeforeEditCell += (g, e) => e.ShowEditPickValueWindow = true;
+            GanttDrawingTests.DrawTimeItemArea(gantt).Dispose();
+
+            Cell plan = grid.RootNodes[2].GetCell(0);
+            Drag(grid, Middle(plan.CellRect), Middle(plan.CellRect));
+            Send(grid, "OnKeyPress", new KeyPressEventArgs('S'));
+            TextBox editor = (TextBox)grid.CurrentEditor;
+            Assert.Contains(Application.OpenForms.Cast<Form>(), f => f is EditPickValueWindow && f.Visible);
+            Send(editor, "OnKeyDown", new KeyEventArgs(Keys.Down));
+            Send(editor, "OnKeyDown", new KeyEventArgs(Keys.Return));
+            Assert.Equal("Sketch", editor.Text);
+            Send(editor, "OnKeyDown", new KeyEventArgs(Keys.Tab));
+            Assert.Equal("Sketch", plan.Content.Value);
         }
     }
 }
