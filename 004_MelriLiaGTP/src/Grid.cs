@@ -698,6 +698,12 @@ namespace MelriLia.GTP {
 					gridStructure.HomeUpDownEndKey(ke);
 					break;
 			}
+			// Ctrl+C and Ctrl+V copy and paste the focused cell's value where its content supports it.
+			IClipboardInteraction clipboardContent = gridStructure.FocusedCell == null ? null : gridStructure.FocusedCell.Content as IClipboardInteraction;
+			if (clipboardContent != null && ke.Control && ke.KeyCode == Keys.C)
+				clipboardContent.CopyToClipboard();
+			if (clipboardContent != null && ke.Control && ke.KeyCode == Keys.V)
+				clipboardContent.PasteValueFromClipboard();
 
 		}
 

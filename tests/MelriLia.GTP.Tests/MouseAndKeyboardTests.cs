@@ -141,7 +141,7 @@ namespace MelriLia.GTP.Tests
         }
 
         [Fact]
-        public void MultiTextEditPicksAValueFromThePickValueWindow()
+        public void MultiTextEditPicksFromThePickValueWindowAndPastes()
         {
             Gantt gantt = new Gantt();
             gantt.Size = new Size(600, 300);
@@ -162,6 +162,14 @@ namespace MelriLia.GTP.Tests
             Assert.Equal("Sketch", editor.Text);
             Send(editor, "OnKeyDown", new KeyEventArgs(Keys.Tab));
             Assert.Equal("Sketch", plan.Content.Value);
+
+            Cell ship = grid.RootNodes[1].GetCell(0);
+            Drag(grid, Middle(ship.CellRect), Middle(ship.CellRect));
+            Send(grid, "OnKeyDown", new KeyEventArgs(Keys.Control | Keys.C));
+            Drag(grid, Middle(plan.CellRect), Middle(plan.CellRect));
+            Send(grid, "OnKeyDown", new KeyEventArgs(Keys.Control | Keys.V));
+            Send((TextBox)grid.CurrentEditor, "OnKeyDown", new KeyEventArgs(Keys.Tab));
+            Assert.Equal("Ship", plan.Content.Value);
         }
     }
 }
