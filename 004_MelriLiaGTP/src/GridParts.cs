@@ -14,7 +14,6 @@ namespace MelriLia.GTP
 		const int ScrollBarWidth = 18;
 		IList rootNodesDataSourceList;
 		BorderStyle borderStyle = BorderStyle.Fixed3D;
-		Cell currentEditorOwner;
 		EditPickValueWindow editPickValueWindow;
 
 		/// <summary>
@@ -129,7 +128,6 @@ namespace MelriLia.GTP
 		internal void SetCurrentEditor(object editor, Cell owner)
 		{
 			CurrentEditor = editor;
-			currentEditorOwner = editor == null ? null : owner;
 			if (editor is TextBox && pickValueWindowWanted)
 				((TextBox)editor).TextChanged += new EventHandler(EditorTextChanged);
 			else if (editor == null && editPickValueWindow != null)

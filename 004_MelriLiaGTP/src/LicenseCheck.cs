@@ -42,7 +42,7 @@ namespace MelriLia.GTP
 				XmlElement e = xdoc.DocumentElement;
 				string sinstalldate = e.GetAttribute("installdate"), slastseendate = e.GetAttribute("lastseendate");
 				string sserial = e.GetAttribute("serial"), skey = e.GetAttribute("key");
-				if (KeyMaker.KeymakerLogic.CryptString("baggage0" + sinstalldate + slastseendate + sserial + skey + "baggage1") != e.GetAttribute("cs"))
+				if (CreateRegCookie(sinstalldate, slastseendate, sserial, skey) != e.OuterXml)
 					throw new Exception("reg cookie does not match its checksum, eval forfeit.");
 				errorstate = 4;
 				registered = sserial != "" && Valid(KeyMaker.KeymakerLogic.PreRedundant + sserial + KeyMaker.KeymakerLogic.PostRedundant, skey);

@@ -341,11 +341,9 @@ namespace MelriLia.GTP
 			// handlers, then the watermark on top.
 			g.Clear (this.BackColor);
 			OffscreenBackgroundDrawing(g);
-			if (backgroundPaint != null)
-				backgroundPaint(this, new OffscreenDrawArgs(g));
+			CallOnOffscreenPaintBackground(g);
 			OffscreenDrawing(g);
-			if (foregroundPaint != null)
-				foregroundPaint(this, new OffscreenDrawArgs(g));
+			CallOnOffscreenPaintForeground(g);
 			HandleEval(g);
 		}
 
@@ -388,13 +386,6 @@ namespace MelriLia.GTP
 		{
 			logicalDrawingState = true;
 			scrollTimer.Enabled = false;
-		}
-
-		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		[Browsable(false)]
-		public bool InLogicalDrawingState
-		{
-			get { return logicalDrawingState; }
 		}
 
 		private bool insideDraw = false;
