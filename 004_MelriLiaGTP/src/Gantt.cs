@@ -136,6 +136,7 @@ namespace MelriLia.GTP
 		/// Access to DateScalerProperties
 		/// </summary>
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+		[Editor(typeof(DateScalerDesigner), typeof(System.Drawing.Design.UITypeEditor))]
 		public DateScalerProperties DateScalerProperties{get{return dateScalerProperties;}}
 		/// <summary>
 		/// The time grid to the left of a GanttTimePlanner control. This is a <see cref="Grid"/>

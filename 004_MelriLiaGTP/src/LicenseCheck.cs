@@ -19,7 +19,8 @@ namespace MelriLia.GTP
 		/// <summary>
 		/// Sets registered, evaluation, evaluationdaysleft and errorstate from the registry cookie
 		/// under HKCU\Software\regkey, which the first run makes with today as the install date. A
-		/// cookie whose checksum does not match its fields is refused. At run time nothing is thrown:
+		/// lost cookie, a cookie whose checksum does not match its fields, and a today before its
+		/// last-seen date are refused. At run time nothing is thrown:
 		/// an exception would reach a message box, and a licence is granted at run time anyway.
 		/// </summary>
 		static void StartLicProcess()
@@ -27,13 +28,15 @@ namespace MelriLia.GTP
 			try
 			{
 				errorstate = 1;
-				CheckFailSafe();
-				errorstate = 2;
 				RegistryKey rk2 = GetRegCookieRegKey();
 				if (rk2 == null)
 				{
+					// A cookie is made only once: the failsafe key, written with it, tells a lost cookie.
+					CheckFailSafe();
+					errorstate = 2;
 					string today = DateTime.Today.ToString("yyMMdd");
 					Registry.CurrentUser.CreateSubKey("Software").CreateSubKey(regkey).SetValue("regcookie", CreateRegCookie(today, today, "", ""));
+					Registry.CurrentUser.CreateSubKey("Software").CreateSubKey(failsafekey);
 					rk2 = GetRegCookieRegKey();
 				}
 				errorstate = 3;
@@ -44,6 +47,8 @@ namespace MelriLia.GTP
 				string sserial = e.GetAttribute("serial"), skey = e.GetAttribute("key");
 				if (CreateRegCookie(sinstalldate, slastseendate, sserial, skey) != e.OuterXml)
 					throw new Exception("reg cookie does not match its checksum, eval forfeit.");
+				if (DateTime.Today < DateTime.ParseExact(slastseendate, "yyMMdd", CultureInfo.InvariantCulture))
+					throw new Exception("clock was set back, eval forfeit.");
 				errorstate = 4;
 				registered = sserial != "" && Valid(KeyMaker.KeymakerLogic.PreRedundant + sserial + KeyMaker.KeymakerLogic.PostRedundant, skey);
 				DateTime installed = DateTime.ParseExact(sinstalldate, "yyMMdd", CultureInfo.InvariantCulture);

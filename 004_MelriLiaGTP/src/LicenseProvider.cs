@@ -112,7 +112,7 @@ namespace MelriLia.GTP
 
 		static Microsoft.Win32.RegistryKey GetRegCookieRegKey()
 		{
-			Microsoft.Win32.RegistryKey rk1 = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software");
+			Microsoft.Win32.RegistryKey rk1 = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Software");
 			// Opened writable because UpdateRegCookie calls SetValue through this key.
 			Microsoft.Win32.RegistryKey rk2 = rk1.OpenSubKey(regkey, true);
 			return rk2;

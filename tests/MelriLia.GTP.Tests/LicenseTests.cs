@@ -11,6 +11,7 @@ namespace MelriLia.GTP.Tests
     public class LicenseTests
     {
         const string CookieKey = @"Software\melriLia\{A802FF82-60DF-4E2B-80CF-53E2B4DBCFE2}";
+        const string FailSafeKey = @"Software\Microsoft\{622E3DDA-635E-427D-8371-9FAC17EA40D2}";
         static readonly Type Provider = typeof(Gantt).Assembly.GetType("MelriLia.GTP.LicenseProvider");
 
         class DesignTimeContext : LicenseContext
@@ -46,6 +47,7 @@ namespace MelriLia.GTP.Tests
         public void FirstDesignTimeCheckMakesTheCookieAndShowsTheDialogWhereAWrongKeyLeavesItUnregistered()
         {
             Registry.CurrentUser.DeleteSubKeyTree(CookieKey, false);
+            Registry.CurrentUser.DeleteSubKeyTree(FailSafeKey, false);
             string shown = null;
             Timer answer = new Timer { Interval = 200 };
             answer.Tick += (s, e) =>
@@ -71,16 +73,35 @@ namespace MelriLia.GTP.Tests
             Assert.Contains("installdate=\"" + DateTime.Today.ToString("yyMMdd") + "\"", cookie);
         }
 
+        static string Refusal()
+        {
+            MethodInfo start = Provider.GetMethod("StartLicProcess", BindingFlags.NonPublic | BindingFlags.Static);
+            var refused = Assert.Throws<TargetInvocationException>(() => AtDesignTime(() => start.Invoke(null, null)));
+            Assert.False((bool)Static("evaluation"));
+            return refused.InnerException.Message;
+        }
+
         [Fact]
         public void CookieThatDoesNotMatchItsChecksumIsRefused()
         {
             string today = DateTime.Today.ToString("yyMMdd");
             Registry.CurrentUser.CreateSubKey(CookieKey).SetValue("regcookie",
                 "<plex installdate=\"" + today + "\" lastseendate=\"" + today + "\" serial=\"\" key=\"\" cs=\"00000000000000000000000000000000\" />");
-            MethodInfo start = Provider.GetMethod("StartLicProcess", BindingFlags.NonPublic | BindingFlags.Static);
-            var refused = Assert.Throws<TargetInvocationException>(() => AtDesignTime(() => start.Invoke(null, null)));
-            Assert.Contains("checksum", refused.InnerException.Message);
-            Assert.False((bool)Static("evaluation"));
+            Assert.Contains("checksum", Refusal());
+        }
+
+        [Fact]
+        public void LostCookieAndClockSetBackEndTheEvaluation()
+        {
+            Registry.CurrentUser.CreateSubKey(FailSafeKey);
+            Registry.CurrentUser.DeleteSubKeyTree(CookieKey, false);
+            Assert.Contains("lost", Refusal());
+            Assert.Null(Registry.CurrentUser.OpenSubKey(CookieKey));
+
+            string today = DateTime.Today.ToString("yyMMdd"), tomorrow = DateTime.Today.AddDays(1).ToString("yyMMdd");
+            MethodInfo create = Provider.GetMethod("CreateRegCookie", BindingFlags.NonPublic | BindingFlags.Static);
+            Registry.CurrentUser.CreateSubKey(CookieKey).SetValue("regcookie", create.Invoke(null, new object[] { today, tomorrow, "", "" }));
+            Assert.Contains("clock", Refusal());
         }
     }
 }
