@@ -150,6 +150,8 @@ namespace MelriLia.GTP
 			// once one is set.
 			if ( bindingContext != null)
 			{
+				// A Wire run while the context was made, or an earlier one, may have wired already.
+				UnWire();
 				// The cast throws if the binding context returns a manager that is not a
 				// CurrencyManager.
 				if (this.dataMember != null)

@@ -130,6 +130,7 @@ namespace MelriLia.GTP
       // again.
       if (bindingContext != null)
       {
+        UnWire(); //A Wire run while the context was made, or an earlier one, may have wired already.
         if (dataMember != null) currencyManager = (CurrencyManager)Gantt.BindingContext[dataSource, dataMember];
         else
           currencyManager = (CurrencyManager)Gantt.BindingContext[dataSource];

@@ -46,6 +46,35 @@ namespace MelriLia.GTP.Tests
         }
 
         [Fact]
+        public void DataSourceSetBeforeTheFormShowsIsFollowedOnce()
+        {
+            DataTable table = new DataTable("tasks");
+            table.Columns.Add("Name", typeof(string));
+            table.Rows.Add("Plan");
+            Gantt gantt = GanttDrawingTests.ExampleGantt(), other = GanttDrawingTests.ExampleGantt();
+            gantt.GridProperties.RootNodes_DataSource = table;
+            DataTable bars = new DataTable("bars");
+            bars.Columns.Add("From", typeof(DateTime));
+            bars.Columns.Add("To", typeof(DateTime));
+            Layer layer = GanttRow.FromGridNode(other.Grid.RootNodes[0]).Layers.AddLayer();
+            layer.DataMember = null;
+            layer.NameInDS_Start = "From";
+            layer.NameInDS_Stop = "To";
+            layer.DataSource = bars;
+            using (Form form = new Form(), otherForm = new Form())
+            {
+                form.Controls.Add(gantt);
+                otherForm.Controls.Add(other);
+                form.Show();
+                otherForm.Show();
+                table.Rows.Add("Ship");
+                Assert.Equal(2, gantt.Grid.RootNodes.Count);
+                bars.Rows.Add(GanttExample.Program.Start, GanttExample.Program.Start.AddDays(1));
+                Assert.Single(layer);
+            }
+        }
+
+        [Fact]
         public void TableBoundToALayerGivesTimeItemsAndMovesWriteBack()
         {
             DataTable table = new DataTable("bars");
