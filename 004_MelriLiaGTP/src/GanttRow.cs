@@ -300,6 +300,7 @@ namespace MelriLia.GTP
 			// outdated item set.
 			if(tdt != null)
 				tdt.NeverMind();
+			tdt = null;
 
 			// With detection off, every item shares one column and the count drops to 0.
 			if(CollisionDetect != true || owningGantt.TurnOffAllCollisionDetect)
@@ -385,11 +386,19 @@ namespace MelriLia.GTP
 		}
 
 		/// <summary>
-		/// Runs when the background pass reports completion. It reads tdt, the pass started most
-		/// recently.
+		/// Runs when a pass reports completion: a background pass hands over to the Gantt's own
+		/// thread, and a pass that a newer one superseded applies nothing.
 		/// </summary>
 		internal void CollisionDetectCallback(Object caller,EventArgs e)
 		{
+			if(owningGantt.IsHandleCreated && owningGantt.InvokeRequired)
+			{
+				owningGantt.BeginInvoke(new EventHandler(CollisionDetectCallback), caller, e);
+				return;
+			}
+			TimeDistinctThread pass = (TimeDistinctThread)caller;
+			if(pass != tdt)
+				return;
 			int max = 0;
 			//transfer subcol info back to TimeItems
 			for(Layer iLayer = FirstDrawLayer();iLayer != null;iLayer = ForwardLayer(iLayer))
@@ -398,9 +407,9 @@ namespace MelriLia.GTP
 				{
 					// Matches entries back to items by reference. Items added after the pass
 					// started find no entry and keep their SubCol.
-					for(int j = 0;j < tdt.List.Count;j++)
+					for(int j = 0;j < pass.List.Count;j++)
 					{
-						TimeDistinctItem tdi = (TimeDistinctItem)tdt.List[j];
+						TimeDistinctItem tdi = (TimeDistinctItem)pass.List[j];
 						if(tdi.Reference == iLayer[i])
 						{
 							Gantt.HandleCollisionDetect(this,tdi);

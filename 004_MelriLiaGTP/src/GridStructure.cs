@@ -825,9 +825,12 @@ namespace MelriLia.GTP
 
 			while (worker.Top < worker.Bottom && node != null)
 			{
+				nodeHeight = node.GetHeight(g);
+				// A printed page holds whole rows: one that does not fit starts the next page.
+				if (gridControl.IsPrinting && nodeCounter > 0 && worker.Top + nodeHeight > worker.Bottom)
+					break;
 				nodeYTops.Add(worker.Top);
 				drawnNodes.Add(node);
-				nodeHeight = node.GetHeight(g);
 				if (DrawPyjamas)
 				{
 					LinearGradientBrush brush = new LinearGradientBrush(worker, PyjamasColor, PyjamasGradientColor, LinearGradientMode.Horizontal);

@@ -122,7 +122,34 @@ namespace MelriLia.GTP.Tests
         }
 
         [Fact]
-        public void PrintingPagesTheRowsAndDrawsAnItemOnItsRowsPage()
+        public void BackgroundCollisionDetectionAppliesTheLastPassOnTheGanttsThread()
+        {
+            Gantt gantt = GanttDrawingTests.ExampleGantt();
+            var threads = new System.Collections.Generic.HashSet<int>();
+            gantt.OnCollisionDetect += (sender, e) => threads.Add(System.Threading.Thread.CurrentThread.ManagedThreadId);
+            using (Form form = new Form())
+            {
+                form.Controls.Add(gantt);
+                form.Show();
+                GanttRow row = GanttRow.FromGridNode(gantt.Grid.RootNodes[1]);
+                row.CollisionDetect = true;
+                TimeItem first = row.Layers[0][0], second = row.Layers[0].AddNewTimeItem();
+                second.Stop = first.Start.AddDays(60);
+                for (int i = 400; i >= 0; i--)
+                    second.Start = first.Start.AddHours(i);
+                for (int wait = 0; wait < 300 && row.SubColumnsFromCollisionDetect != 2; wait++)
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(10);
+                }
+                Assert.Equal(2, row.SubColumnsFromCollisionDetect);
+                Assert.NotEqual(first.SubCol, second.SubCol);
+                Assert.Equal(new[] { System.Threading.Thread.CurrentThread.ManagedThreadId }, threads);
+            }
+        }
+
+        [Fact]
+        public void PrintingPagesWholeRowsAndDrawsAnItemOnItsRowsPage()
         {
             Gantt gantt = GanttDrawingTests.ExampleGantt();
             GridNode last = null;
@@ -136,6 +163,7 @@ namespace MelriLia.GTP.Tests
 
             Rectangle margins = new Rectangle(20, 20, 760, 560);
             var pages = new System.Collections.Generic.List<Bitmap>();
+            int printed = 0;
             bool more = true;
             gantt.PrintInit(null);
             while (more && pages.Count < 5)
@@ -148,10 +176,17 @@ namespace MelriLia.GTP.Tests
                     gantt.PrintPage(g, margins, 250, 48, ref more);
                 }
                 pages.Add(page);
+                var drawn = gantt.Grid.GridStructure.DrawnNodes;
+                printed += drawn.Count;
+                Assert.True(((GridNode)drawn[drawn.Count - 1]).GetCell(0).CellRect.Bottom <= margins.Bottom);
             }
             gantt.PrintEnd();
 
             Assert.Equal(2, pages.Count);
+            int shown = 0;
+            for (GridNode n = gantt.Grid.RootNodes[0]; n != null; n = gantt.Grid.GridStructure.ForwardTree(n))
+                shown++;
+            Assert.Equal(shown, printed);
             Func<Bitmap, int> redPixels = page =>
             {
                 int n = 0;
