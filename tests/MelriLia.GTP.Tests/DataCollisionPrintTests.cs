@@ -126,11 +126,11 @@ namespace MelriLia.GTP.Tests
         {
             Gantt gantt = GanttDrawingTests.ExampleGantt();
             var threads = new System.Collections.Generic.HashSet<int>();
-            gantt.OnCollisionDetect += (sender, e) => threads.Add(System.Threading.Thread.CurrentThread.ManagedThreadId);
             using (Form form = new Form())
             {
                 form.Controls.Add(gantt);
                 form.Show();
+                gantt.OnCollisionDetect += (sender, e) => threads.Add(System.Threading.Thread.CurrentThread.ManagedThreadId);
                 GanttRow row = GanttRow.FromGridNode(gantt.Grid.RootNodes[1]);
                 row.CollisionDetect = true;
                 TimeItem first = row.Layers[0][0], second = row.Layers[0].AddNewTimeItem();
