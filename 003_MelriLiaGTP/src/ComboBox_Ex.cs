@@ -9,6 +9,7 @@ namespace MelriLia.GTP
 	{
 		public ComboBox_Ex()
 		{
+			PreviewKeyDown += new PreviewKeyDownEventHandler(Grid_PreviewKeyDown);
 		}
 
 		/// <summary>

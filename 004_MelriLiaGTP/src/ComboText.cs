@@ -34,7 +34,7 @@ namespace MelriLia.GTP{
 		/// callers dispose it again.
 		/// </summary>
 		internal void InitEdit(){			
-			EditBox = new ComboBox();
+			EditBox = new ComboBox_Ex();
 			EditBox.Text = Text;
 			EditBox.Font = Layout.Font;
 			EditBox.Bounds = LimitRect;
@@ -58,9 +58,15 @@ namespace MelriLia.GTP{
 		internal override void Edit(char c){
 			InitEdit();
 			if(DoBeforeEditEvent()){
-				// The typed character replaces the existing text, with the caret placed after it.
-				EditBox.Text = c.ToString();
-				EditBox.SelectionStart = 1; EditBox.SelectionLength = 0;
+				// Enter keeps the existing text selected; any other character replaces the text,
+				// with the caret placed after it.
+				if(c == '\r'){
+					EditBox.Text = Text;
+					EditBox.SelectAll();
+				}else{
+					EditBox.Text = c.ToString();
+					EditBox.SelectionStart = 1; EditBox.SelectionLength = 0;
+				}
 			}else{
 				EditBox.Dispose();
 				EditBox = null;

@@ -106,20 +106,26 @@ namespace MelriLia.GTP
 		}
 
 		/// <summary>
-		/// Sets the visible span, clamped to the bounds, and raises OnScaleChangeEvent.
+		/// Sets the visible span and raises OnScaleChangeEvent. A span that runs past a bound is moved
+		/// back inside it whole, its length kept as far as the bounds allow.
 		/// </summary>
 		void SetSpan(DateTime start, DateTime stop)
 		{
-			startTime = Clamp(start);
-			stopTime = Clamp(stop);
+			if (start < lowerBound)
+			{
+				TimeSpan over = lowerBound - start;
+				stop = stop < upperBound - over ? stop + over : upperBound;
+				start = lowerBound;
+			}
+			if (stop > upperBound)
+			{
+				TimeSpan over = stop - upperBound;
+				start = start > lowerBound + over ? start - over : lowerBound;
+				stop = upperBound;
+			}
+			startTime = start;
+			stopTime = stop;
 			ScaleChanged();
-		}
-
-		DateTime Clamp(DateTime t)
-		{
-			if (t < lowerBound) return lowerBound;
-			if (t > upperBound) return upperBound;
-			return t;
 		}
 
 		void ScaleChanged()
@@ -143,11 +149,11 @@ namespace MelriLia.GTP
 			}
 			DateTime fromStart = startTime, fromStop = stopTime;
 			steps = Math.Max(steps, 1);
-			for (int i = 1; i <= steps; i++)
+			for (int i = 1; i < steps; i++)
 			{
 				SetSpan(fromStart.AddTicks((newStart - fromStart).Ticks / steps * i),
 					fromStop.AddTicks((newStop - fromStop).Ticks / steps * i));
-				if (i < steps) Refresh();
+				Refresh();
 			}
 			SetSpan(newStart, newStop);
 		}

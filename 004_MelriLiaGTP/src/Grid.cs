@@ -451,6 +451,8 @@ namespace MelriLia.GTP {
 				// against the reduced height.
 				drawnToEnd = lastPixel < GridArea.Bottom;
 			}
+			// Tells SlideDown whether the last row is in view.
+			gridStructure.NodesAboveBottom(GridArea.Bottom);
 
 			// Hack for when both a vertical and a horizontal scrollbar
 			// might be needed, but the content of the gridarea is drawn
@@ -698,12 +700,15 @@ namespace MelriLia.GTP {
 					gridStructure.HomeUpDownEndKey(ke);
 					break;
 			}
-			// Ctrl+C and Ctrl+V copy and paste the focused cell's value where its content supports it.
+			// Ctrl+C and Ctrl+V copy and paste the focused cell's value where its content supports it;
+			// on any cell the keystroke goes no further, so its character is not typed into the cell.
 			IClipboardInteraction clipboardContent = gridStructure.FocusedCell == null ? null : gridStructure.FocusedCell.Content as IClipboardInteraction;
 			if (clipboardContent != null && ke.Control && ke.KeyCode == Keys.C)
 				clipboardContent.CopyToClipboard();
 			if (clipboardContent != null && ke.Control && ke.KeyCode == Keys.V)
 				clipboardContent.PasteValueFromClipboard();
+			if (ke.Control && (ke.KeyCode == Keys.C || ke.KeyCode == Keys.V))
+				ke.SuppressKeyPress = true;
 
 		}
 

@@ -129,7 +129,7 @@ namespace MelriLia.GTP
 
 		private void scrollTimer_Elapsed(object x, System.Timers.ElapsedEventArgs e)
 		{
-			// This runs on a thread-pool thread of System.Timers.Timer, not on the UI thread.
+			// SynchronizingObject makes this run on the control's thread.
 			PerformAutoScroll (currentScrollDirection);
 		}
 
@@ -498,7 +498,7 @@ namespace MelriLia.GTP
 			MouseUp += new MouseEventHandler (OnMouseUp);
 			scrollTimer = new System.Timers.Timer (200);
 			scrollTimer.Enabled = false;
-
+			scrollTimer.SynchronizingObject = this;
 			scrollTimer.Elapsed += new System.Timers.ElapsedEventHandler(scrollTimer_Elapsed);
 
 			// Wichtiger Aufruf für OnPaint

@@ -117,7 +117,10 @@ namespace MelriLia.GTP
 		{
 			// Enter, Up, Down and Tab commit; Escape drops the editor without saving.
 			if (ke.KeyCode == Keys.Enter || ke.KeyCode == Keys.Up || ke.KeyCode == Keys.Down || ke.KeyCode == Keys.Tab)
+			{
 				EndEdit();
+				owner.GridControl.Focus();
+			}
 			else
 				if (ke.KeyCode == Keys.Escape)
 			{

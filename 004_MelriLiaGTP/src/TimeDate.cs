@@ -146,7 +146,10 @@ namespace MelriLia.GTP
 		{
 			// Enter and Tab commit; Escape drops the editor without saving.
 			if (ke.KeyCode == Keys.Enter || ke.KeyCode == Keys.Tab)
+			{
 				EndEdit();
+				owner.GridControl.Focus();
+			}
 			else
 				if (ke.KeyCode == Keys.Escape)
 			{

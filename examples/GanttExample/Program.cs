@@ -77,6 +77,7 @@ namespace GanttExample
 			item.TimeItemLayout.TimeItemStyle = style;
 			item.TimeItemLayout.TopInset = 3;
 			item.TimeItemLayout.BottomInset = 3;
+			item.TimeItemLayout.SelectHandles = Color.Black;
 			if (text != null)
 			{
 				TimeItemText t = new TimeItemText();

@@ -18,6 +18,15 @@ namespace MelriLia.GTP.Tests
                 .Invoke(control, new object[] { e });
         }
 
+        /// <summary>A keystroke as Windows Forms delivers it: KeyDown, then the KeyPress that follows unless suppressed.</summary>
+        static void Key(Control control, Keys keys, char typed)
+        {
+            KeyEventArgs down = new KeyEventArgs(keys);
+            Send(control, "OnKeyDown", down);
+            if (!down.SuppressKeyPress)
+                Send(control, "OnKeyPress", new KeyPressEventArgs(typed));
+        }
+
         static void Drag(Control control, Point from, Point to, int clicks = 1)
         {
             Send(control, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, clicks, from.X, from.Y, 0));
@@ -50,6 +59,32 @@ namespace MelriLia.GTP.Tests
             Assert.Equal(start + moved, sketch.Start);
             Assert.Equal(stop + moved, sketch.Stop);
             Assert.Same(GanttRow.FromGridNode(design.SubNodes[1]), sketch.Layer.Layers.GanttRow);
+        }
+
+        [Fact]
+        public void DragBelowTheAreaScrollsTheRowsUntilTheLastIsInView()
+        {
+            Gantt gantt = GanttDrawingTests.ExampleGantt();
+            gantt.Height = 120;
+            using (Form form = new Form { Size = new Size(1000, 400) })
+            {
+                form.Controls.Add(gantt);
+                form.Show();
+                Application.DoEvents();
+                Control area = gantt.TimeItemArea;
+                Point from = Middle(Item(gantt.Grid.RootNodes[0]).DrawRect());
+                Send(area, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, from.X, from.Y, 0));
+                Send(area, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, from.X, area.Height + 20, 0));
+                for (int wait = 0; wait < 300; wait++)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(10);
+                }
+                Send(area, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, from.X, from.Y, 0));
+                GridNode last = gantt.Grid.RootNodes[gantt.Grid.RootNodes.Count - 1];
+                Assert.Contains(last, gantt.Grid.GridStructure.DrawnNodes.Cast<GridNode>());
+                Assert.NotSame(last, gantt.Grid.GridStructure.TopNode);
+            }
         }
 
         [Fact]
@@ -105,10 +140,13 @@ namespace MelriLia.GTP.Tests
         }
 
         [Fact]
-        public void TextEditEndsWithTheNewValueAndCheckBoxClickToggles()
+        public void TextEditEndsWithTheNewValueAndTheGridFocusedAndCheckBoxClickToggles()
         {
             Gantt gantt = DrawnGantt();
             Grid grid = gantt.Grid;
+            Form form = new Form { Size = new Size(1000, 400) };
+            form.Controls.Add(gantt);
+            form.Show();
             Cell text = grid.RootNodes[1].GetCell(0);
             Point p = Middle(text.CellRect);
             Drag(grid, p, p, 2);
@@ -117,27 +155,35 @@ namespace MelriLia.GTP.Tests
             Send(editor, "OnKeyDown", new KeyEventArgs(Keys.Enter));
             Assert.Equal("Assemble", text.Content.Value);
             Assert.Null(grid.CurrentEditor);
+            Assert.True(grid.Focused);
 
             Cell check = grid.RootNodes[1].GetCell(1);
             Rectangle c = check.CellRect;
             Point box = new Point(c.Left + check.Layout.Spacing.Left + check.Layout.Padding.Left + 7, c.Top + c.Height / 2);
             Drag(grid, box, box);
             Assert.Equal(true, check.Content.Value);
+            form.Dispose();
         }
 
         [Fact]
-        public void PanEventMovesTheShownSpan()
+        public void PanEventMovesTheShownSpanUpToItsBound()
         {
             Gantt gantt = DrawnGantt();
             DateTime start = gantt.DateScaler.StartTime;
+            gantt.DateScaler.UpperBound = gantt.DateScaler.StopTime.AddDays(1);
             PanButton forward = null;
             foreach (Control c in gantt.DateScaler.Controls)
                 if (c is PanButton && (c.Anchor & AnchorStyles.Right) != 0) forward = (PanButton)c;
             Send(forward, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 2, 2, 0));
             Thread.Sleep(150);
             Send(forward, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 2, 2, 0));
-            Assert.True(gantt.DateScaler.StartTime > start);
+            Assert.Equal(start.AddDays(1), gantt.DateScaler.StartTime);
             Assert.Equal(TimeSpan.FromDays(21), gantt.DateScaler.StopTime - gantt.DateScaler.StartTime);
+
+            int changes = 0;
+            gantt.OnScaleChangeEvent += (sender, e) => changes++;
+            gantt.DateScaler.AnimateScaleTransition(start, start.AddDays(21), 1);
+            Assert.Equal(1, changes);
         }
 
         [Fact]
@@ -165,11 +211,13 @@ namespace MelriLia.GTP.Tests
 
             Cell ship = grid.RootNodes[1].GetCell(0);
             Drag(grid, Middle(ship.CellRect), Middle(ship.CellRect));
-            Send(grid, "OnKeyDown", new KeyEventArgs(Keys.Control | Keys.C));
+            Key(grid, Keys.Control | Keys.C, '\x03');
+            Assert.Null(grid.CurrentEditor);
             Drag(grid, Middle(plan.CellRect), Middle(plan.CellRect));
-            Send(grid, "OnKeyDown", new KeyEventArgs(Keys.Control | Keys.V));
+            Key(grid, Keys.Control | Keys.V, '\x16');
             Send((TextBox)grid.CurrentEditor, "OnKeyDown", new KeyEventArgs(Keys.Tab));
             Assert.Equal("Ship", plan.Content.Value);
+            Assert.Equal("Ship", ship.Content.Value);
         }
     }
 }
