@@ -12,6 +12,8 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using MelriLiaAjax;
 
+[assembly: WebResource(MelriLia.GTP.WEB.Gantt_ASP.DragScript, "text/javascript")]
+
 namespace MelriLia.GTP.WEB
 {
 	/// <summary>
@@ -26,6 +28,8 @@ namespace MelriLia.GTP.WEB
 	public class Gantt_ASP : WebControl, IPostBackEventHandler
 	{
 		const int TreeInset = 13;
+		/// <summary>The script that lets the user drag a time item to move or resize it (Gantt_ASP.js).</summary>
+		internal const string DragScript = "MelriLia.GTP.WEB.Gantt_ASP.js";
 		Gantt_ASPSettings settings;
 
 		public event AreaAttributeEvent AreaAttribute;
@@ -76,11 +80,12 @@ namespace MelriLia.GTP.WEB
 				gantt.DateScaler.StartTime = new DateTime((long)ViewState["Start"]);
 				gantt.DateScaler.StopTime = new DateTime((long)ViewState["Stop"]);
 			}
+			// The collapsed nodes' keys were saved after sorting, so they are applied after it too.
+			if (ViewState["SortColumn"] != null)
+				Sort(gantt, (int)ViewState["SortColumn"], (bool)ViewState["SortDescending"]);
 			string collapsed = "," + (ViewState["Collapsed"] as string) + ",";
 			foreach (GridNode node in AllNodes(gantt.Grid.RootNodes))
 				if (node.HasSubNodes) node.Expanded = !collapsed.Contains("," + NodeKey(node) + ",");
-			if (ViewState["SortColumn"] != null)
-				Sort(gantt, (int)ViewState["SortColumn"], (bool)ViewState["SortDescending"]);
 		}
 
 		protected override void OnPreRender(EventArgs e)
@@ -95,6 +100,8 @@ namespace MelriLia.GTP.WEB
 				if (node.HasSubNodes && !node.Expanded) collapsed.Add(NodeKey(node));
 			ViewState["Collapsed"] = string.Join(",", collapsed.ToArray());
 			Page.ClientScript.GetPostBackEventReference(this, "");
+			Page.ClientScript.RegisterClientScriptInclude(typeof(Gantt_ASP), DragScript,
+				ResourceUrl(DragScript, Page.ClientScript.GetWebResourceUrl(typeof(Gantt_ASP), DragScript)));
 		}
 
 		static IEnumerable<GridNode> AllNodes(GridNodes nodes)
@@ -177,7 +184,7 @@ namespace MelriLia.GTP.WEB
 				case AreaKind.TimeItemClientMove:
 				case AreaKind.TimeItemClientResize:
 					TimeItem item = GanttRow.FromGridNode(NodeFromKey(gantt, a[1])).Layers[int.Parse(a[2])][int.Parse(a[3])];
-					if (a.Length > 5)
+					if (a[0] == AreaKind.TimeItemClientResize.ToString())
 					{
 						item.Stop = new DateTime(long.Parse(a[5]));
 						item.Start = new DateTime(long.Parse(a[4]));
@@ -324,7 +331,11 @@ namespace MelriLia.GTP.WEB
 
 		string ResourceUrl(string id)
 		{
-			string url = "MelriLia/GTP/WEB/GTPImg.aspx?filename=" + HttpUtility.UrlEncode(id);
+			return ResourceUrl(id, "MelriLia/GTP/WEB/GTPImg.aspx?filename=" + HttpUtility.UrlEncode(id));
+		}
+
+		string ResourceUrl(string id, string url)
+		{
 			if (GetResource != null)
 				GetResource(this, id, ref url);
 			return url;
@@ -356,7 +367,11 @@ namespace MelriLia.GTP.WEB
 			return e.Content;
 		}
 
-		string CellStyle(Cell cell)
+		/// <summary>
+		/// The style of a cell's div, drawn as the grid draws the cell: the spacing outside its lines,
+		/// the padding inside them, the header's gradient or the cell's background.
+		/// </summary>
+		string CellStyle(Cell cell, int height)
 		{
 			CellLayout layout = cell.Layout;
 			CalcFontDifferenceArgs e = new CalcFontDifferenceArgs();
@@ -365,13 +380,27 @@ namespace MelriLia.GTP.WEB
 			if (FontResize != null)
 				FontResize(this, e);
 			Font font = layout.Font;
+			Rectangle spacing = layout.Spacing, padding = layout.Padding;
 			string style = string.Format(System.Globalization.CultureInfo.InvariantCulture,
-				"font-family:'{0}';font-size:{1:0.#}pt;color:{2};overflow:hidden;white-space:nowrap;", font.FontFamily.Name,
+				"box-sizing:border-box;width:{0}px;height:{1}px;margin:{2}px {3}px {4}px {5}px;padding:{6}px {7}px {8}px {9}px;"
+				+ "font-family:'{10}';font-size:{11:0.#}pt;color:{12};overflow:hidden;white-space:nowrap;",
+				cell.Column.Width - spacing.Left - spacing.Width, height - spacing.Top - spacing.Height, spacing.Top, spacing.Width,
+				spacing.Height, spacing.Left, padding.Top, padding.Width, padding.Height, padding.Left, font.FontFamily.Name,
 				font.SizeInPoints * e.fontResizeFactor, ColorTranslator.ToHtml(layout.FontColor));
 			if (font.Bold) style += "font-weight:bold;";
 			if (font.Italic) style += "font-style:italic;";
-			if (layout.BackgroundUse && !cell.IsColumnEntity) style += "background-color:" + ColorTranslator.ToHtml(layout.BackgroundColor) + ";";
+			if (font.Underline) style += "text-decoration:underline;";
+			style += Border("left", layout.LineLeft) + Border("top", layout.LineTop) + Border("right", layout.LineRight) + Border("bottom", layout.LineBottom);
+			if (cell.IsColumnEntity)
+				style += "background:linear-gradient(" + ColorTranslator.ToHtml(layout.HeaderBackgroundColor) + "," + ColorTranslator.ToHtml(layout.HeaderBackgroundGradiantColor) + ");";
+			else if (layout.BackgroundUse)
+				style += "background-color:" + ColorTranslator.ToHtml(layout.BackgroundColor) + ";";
 			return style;
+		}
+
+		static string Border(string side, LineOption line)
+		{
+			return line == null || !line.Use ? "" : "border-" + side + ":" + line.Width + "px solid " + ColorTranslator.ToHtml(line.Color) + ";";
 		}
 
 		void WriteCell(HtmlTextWriter w, Cell cell, int height, string prefix)
@@ -380,8 +409,8 @@ namespace MelriLia.GTP.WEB
 			e.Cell = cell;
 			if (CellDivAttributesString != null)
 				CellDivAttributesString(this, e);
-			w.Write("<td style=\"width:{0}px;height:{1}px;padding:0\"><div style=\"width:{0}px;{2}\" {3}>{4}{5}</div></td>",
-				cell.Column.Width, height, CellStyle(cell), e.result, prefix, HttpUtility.HtmlEncode(CellText(cell)));
+			w.Write("<td style=\"width:{0}px;height:{1}px;padding:0\"><div style=\"{2}\" {3}>{4}{5}</div></td>",
+				cell.Column.Width, height, CellStyle(cell, height), e.result, prefix, HttpUtility.HtmlEncode(CellText(cell)));
 		}
 
 		protected override void Render(HtmlTextWriter w)
@@ -398,14 +427,14 @@ namespace MelriLia.GTP.WEB
 			DrawPage(gantt, delegate(Bitmap page, Dictionary<GridNode, GanttRowASP> byNode)
 			{
 				int left = gantt.GridWidth, width = page.Width - left, scaleHeight = gantt.DateScalerHeight;
-				w.Write("<div id=\"{0}\"><table cellspacing=\"0\" cellpadding=\"0\" style=\"border-collapse:collapse;table-layout:fixed\">", ClientID);
+				w.Write("<div id=\"{0}\" data-postback=\"{1}\"><table cellspacing=\"0\" cellpadding=\"0\" style=\"border-collapse:collapse;table-layout:fixed\">", ClientID, UniqueID);
 				w.Write("<tr style=\"height:{0}px\">", scaleHeight);
 				for (int c = 0; c < columns.Count; c++)
 				{
 					if (columns[c].Hide) continue;
 					string sort = columns[c].SortEnable ? "<a" + Area(AreaKind.Sort, c.ToString(), c.ToString()) + ">&#8597;</a> " : "";
-					w.Write("<td valign=\"bottom\" style=\"width:{0}px;padding:0\"><div style=\"width:{0}px;{1}\">{2}{3}</div></td>",
-						columns[c].Width, CellStyle(columns[c].ColumnCell), sort, HttpUtility.HtmlEncode(columns[c].Title));
+					w.Write("<td valign=\"bottom\" style=\"width:{0}px;padding:0\"><div style=\"{1}\">{2}{3}</div></td>",
+						columns[c].Width, CellStyle(columns[c].ColumnCell, columns[c].ColumnCell.CellRect.Height), sort, HttpUtility.HtmlEncode(columns[c].Title));
 				}
 				w.Write("<td style=\"padding:0\"><img src=\"{0}\" usemap=\"#{1}_scale\" border=\"0\" width=\"{2}\" height=\"{3}\" alt=\"\" title=\"{4:g} - {5:g}\"/>",
 					ResourceUrl(Store(page, new Rectangle(left, 0, width, scaleHeight))), ClientID, width, scaleHeight, gantt.DateScaler.StartTime, gantt.DateScaler.StopTime);
@@ -451,10 +480,12 @@ namespace MelriLia.GTP.WEB
 							prepare.ClientSideTimeItem = new TimeItemClientData(key, l, i, item.Start, item.Stop, r);
 							if (TimeItemUserStringPrepare != null)
 								TimeItemUserStringPrepare(this, prepare);
-							row.PreStr2.AppendFormat("<area shape=\"rect\" coords=\"{0},{1},{2},{3}\" title=\"{4:g} - {5:g}\"{6}{7}/>",
-								Math.Max(r.Left, 0), r.Top, Math.Min(r.Right, width), r.Bottom, item.Start, item.Stop,
-								Area(AreaKind.TimeItem, key + "_" + l + "_" + i, key + "|" + (r.Left + r.Width / 2) + "|" + (r.Top + r.Height / 2)),
-								prepare.result == null ? "" : " data-item=\"" + HttpUtility.HtmlAttributeEncode(prepare.result) + "\"");
+							// The area and its click point are the item's visible part.
+							Rectangle shown = Rectangle.FromLTRB(Math.Max(r.Left, 0), r.Top, Math.Min(r.Right, width), r.Bottom);
+							row.PreStr2.AppendFormat("<area shape=\"rect\" coords=\"{0},{1},{2},{3}\" title=\"{4:g} - {5:g}\"{6} data-item=\"{7}\"/>",
+								shown.Left, shown.Top, shown.Right, shown.Bottom, item.Start, item.Stop,
+								Area(AreaKind.TimeItem, key + "_" + l + "_" + i, key + "|" + (shown.Left + shown.Width / 2) + "|" + (shown.Top + shown.Height / 2)),
+								HttpUtility.HtmlAttributeEncode(prepare.result ?? prepare.ClientSideTimeItem.ToString()));
 						}
 					AreaAttributeEventArgs rowArea = new AreaAttributeEventArgs();
 					rowArea.AreaKind = AreaKind.TimeItemRow;

@@ -25,5 +25,14 @@ namespace MelriLiaAjax
 			Stop = stop;
 			Rect = rect;
 		}
+
+		/// <summary>
+		/// The form in which the page's script reads it: row key, layer, index, start and stop ticks,
+		/// and the rectangle's left, top, right and bottom, separated by '|'.
+		/// </summary>
+		public override string ToString()
+		{
+			return string.Join("|", new object[] { RowKey, Layer, Index, Start.Ticks, Stop.Ticks, Rect.Left, Rect.Top, Rect.Right, Rect.Bottom });
+		}
 	}
 }

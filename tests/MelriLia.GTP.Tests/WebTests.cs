@@ -99,11 +99,13 @@ namespace MelriLia.GTP.Tests
         }
 
         [Fact]
-        public void ScaleAreasZoomInAndOut()
+        public void ScaleAreasZoomInAndOutAndAnItemsClickPointIsOnItsShownPart()
         {
             string html = site.Get("WebForm1.aspx");
             string zoomedIn = site.PostBack(html, "ScaleInc|");
             Assert.True(ShownSpan(zoomedIn) < ShownSpan(html));
+            Match item = Regex.Match(zoomedIn, "coords=\"(\\d+),\\d+,(\\d+),\\d+\"[^>]*TimeItem\\|0\\|(-?\\d+)\\|");
+            Assert.Equal((int.Parse(item.Groups[1].Value) + int.Parse(item.Groups[2].Value)) / 2, int.Parse(item.Groups[3].Value));
             string zoomedOut = site.PostBack(zoomedIn, "ScaleDec|");
             Assert.True(ShownSpan(zoomedOut) > ShownSpan(zoomedIn));
         }
@@ -118,6 +120,28 @@ namespace MelriLia.GTP.Tests
             Assert.DoesNotContain(">x11<", collapsed);
             Assert.DoesNotContain(">x15<", collapsed);
             Assert.Contains(">x2<", collapsed);
+        }
+
+        [Fact]
+        public void CollapseAfterASortSurvivesAPostBack()
+        {
+            string descending = site.PostBack(site.PostBack(site.Get("WebForm1.aspx"), "Sort|1"), "Sort|1");
+            string collapsed = site.PostBack(descending, "GridNodeButton|25");
+            Assert.Equal(26, RowImages(collapsed).Count);
+            Assert.Equal(26, RowImages(site.PostBack(collapsed, "ScaleInc|")).Count);
+        }
+
+        [Fact]
+        public void ClientMoveAndResizeAsTheScriptPostsThemChangeTheItemsDates()
+        {
+            string html = site.Get("WebForm1.aspx");
+            Assert.Contains("<script src=\"/WebResource.axd?", html);
+            string[] d = Regex.Match(html, "data-item=\"(0\\|0\\|0\\|[^\"]+)\"").Groups[1].Value.Split('|');
+            DateTime start = new DateTime(long.Parse(d[3])), stop = new DateTime(long.Parse(d[4]));
+            string moved = site.PostBack(html, "TimeItemClientMove|0|0|0|" + start.AddDays(2).Ticks);
+            Assert.Contains(string.Format("title=\"{0:g} - {1:g}\" href=\"javascript:__doPostBack('Gantt_ASP1','TimeItem|0|", start.AddDays(2), stop.AddDays(2)), moved);
+            string resized = site.PostBack(html, "TimeItemClientResize|0|0|0|" + start.Ticks + "|" + stop.AddDays(3).Ticks);
+            Assert.Contains(string.Format("title=\"{0:g} - {1:g}\" href=\"javascript:__doPostBack('Gantt_ASP1','TimeItem|0|", start, stop.AddDays(3)), resized);
         }
     }
 
