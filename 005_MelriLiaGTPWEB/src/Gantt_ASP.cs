@@ -346,13 +346,21 @@ namespace MelriLia.GTP.WEB
 		/// </summary>
 		string Area(AreaKind kind, string key, string argument)
 		{
+			return " href=\"javascript:__doPostBack('" + UniqueID + "','" + kind + "|" + argument + "')\" " + AreaResult(kind, key);
+		}
+
+		/// <summary>
+		/// What the AreaAttribute handler adds to the attributes of an area.
+		/// </summary>
+		string AreaResult(AreaKind kind, string key)
+		{
 			AreaAttributeEventArgs e = new AreaAttributeEventArgs();
 			e.AreaKind = kind;
 			e.GroupName = ClientID;
 			e.ItemKey = key;
 			if (AreaAttribute != null)
 				AreaAttribute(this, e);
-			return " href=\"javascript:__doPostBack('" + UniqueID + "','" + kind + "|" + argument + "')\" " + e.Result;
+			return e.Result;
 		}
 
 		string CellText(Cell cell)
@@ -487,15 +495,9 @@ namespace MelriLia.GTP.WEB
 								Area(AreaKind.TimeItem, key + "_" + l + "_" + i, key + "|" + (shown.Left + shown.Width / 2) + "|" + (shown.Top + shown.Height / 2)),
 								HttpUtility.HtmlAttributeEncode(prepare.result ?? prepare.ClientSideTimeItem.ToString()));
 						}
-					AreaAttributeEventArgs rowArea = new AreaAttributeEventArgs();
-					rowArea.AreaKind = AreaKind.TimeItemRow;
-					rowArea.GroupName = ClientID;
-					rowArea.ItemKey = key;
-					if (AreaAttribute != null)
-						AreaAttribute(this, rowArea);
 					row.PostStr.AppendFormat("<td style=\"padding:0\"><img src=\"{0}\" usemap=\"#{1}_{2}\" border=\"0\" width=\"{3}\" height=\"{4}\" alt=\"\" "
 						+ "onclick=\"__doPostBack('{5}','TimeItemRow|{2}|'+event.offsetX+'|'+event.offsetY)\" {6}/><map name=\"{1}_{2}\">",
-						ResourceUrl(row.Filename), ClientID, key, width, row.Rect.Height, UniqueID, rowArea.Result);
+						ResourceUrl(row.Filename), ClientID, key, width, row.Rect.Height, UniqueID, AreaResult(AreaKind.TimeItemRow, key));
 					w.Write("<tr style=\"height:{0}px\">{1}{2}{3}</map></td></tr>", row.Rect.Height, row.PreStr, row.PostStr, row.PreStr2);
 				}
 				w.Write("</table></div>");
