@@ -115,7 +115,7 @@ namespace MelriLia.GTP
 
 		private void CheckEndEdit(object sender, KeyEventArgs ke)
 		{
-			// Enter, Up, Down and Tab commit; Escape drops the editor without saving.
+			// Enter, Up, Down and Tab commit; Escape drops the editor without saving; the grid takes the focus back either way.
 			if (ke.KeyCode == Keys.Enter || ke.KeyCode == Keys.Up || ke.KeyCode == Keys.Down || ke.KeyCode == Keys.Tab)
 			{
 				EndEdit();
@@ -126,6 +126,7 @@ namespace MelriLia.GTP
 			{
 				EditBox.Dispose();
 				EditBox = null;
+				owner.GridControl.Focus();
 			}
 		}
 

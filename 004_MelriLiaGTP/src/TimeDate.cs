@@ -144,7 +144,7 @@ namespace MelriLia.GTP
 
 		private void CheckEndEdit(object sender, KeyEventArgs ke)
 		{
-			// Enter and Tab commit; Escape drops the editor without saving.
+			// Enter and Tab commit; Escape drops the editor without saving; the grid takes the focus back either way.
 			if (ke.KeyCode == Keys.Enter || ke.KeyCode == Keys.Tab)
 			{
 				EndEdit();
@@ -155,6 +155,7 @@ namespace MelriLia.GTP
 			{
 				EditBox.Dispose();
 				EditBox = null;
+				owner.GridControl.Focus();
 			}
 		}
 

@@ -30,6 +30,7 @@
     if (Math.abs(g.dx) < 2) return;
     dragged = true;
     var delta = BigInt(Math.round(g.dx * Number(stop - start) / Math.max(g.width, 1)));
+    if (g.resize && stop + delta <= start) return; // as in the Gantt, a stop not after the start is refused
     __doPostBack(g.target, g.resize ? 'TimeItemClientResize' + item + start + '|' + (stop + delta)
       : 'TimeItemClientMove' + item + (start + delta));
   });

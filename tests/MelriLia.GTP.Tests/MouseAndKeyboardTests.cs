@@ -166,6 +166,29 @@ namespace MelriLia.GTP.Tests
         }
 
         [Fact]
+        public void EscapeInATextOrDateEditorLeavesTheGridTakingArrowKeys()
+        {
+            Gantt gantt = DrawnGantt();
+            Grid grid = gantt.Grid;
+            using (Form form = new Form { Size = new Size(1000, 400) })
+            {
+                form.Controls.Add(gantt);
+                form.Show();
+                foreach (int column in new[] { 0, 2 })
+                {
+                    Cell cell = grid.RootNodes[0].GetCell(column);
+                    Point p = Middle(cell.CellRect);
+                    Drag(grid, p, p);
+                    Key(grid, Keys.Enter, '\r');
+                    Send((Control)grid.CurrentEditor, "OnKeyDown", new KeyEventArgs(Keys.Escape));
+                    Assert.True(grid.Focused);
+                    Send(grid, "OnKeyDown", new KeyEventArgs(Keys.Down));
+                    Assert.Same(grid.GridStructure.NextNode(grid.RootNodes[0]).GetCell(column), grid.GridStructure.FocusedCell);
+                }
+            }
+        }
+
+        [Fact]
         public void PanEventMovesTheShownSpanUpToItsBound()
         {
             Gantt gantt = DrawnGantt();
