@@ -23,8 +23,8 @@ namespace MelriLia.GTP.WEB
 
         public void Remove(IComponent component)
         {
-            // we do not implement this
-            componentCollection = new ComponentCollection(null);
+            // The collection holds only the component added last, so removing empties it.
+            componentCollection = new ComponentCollection(new IComponent[0]);
         }
 
         private ComponentCollection componentCollection = new ComponentCollection(new IComponent[0]);

@@ -8,14 +8,15 @@ namespace MelriLia.GTP.WEB
 {
     public class GetImage : IHttpHandler
     {
-        private static string _ImagePath = ""; // images can be get in this folder and in the sub-folders, too.
+        private static string _ImagePath = System.IO.Path.GetTempPath(); // images can be get in this folder and in the sub-folders, too.
 
         public bool IsReusable
         {
             get { return true; }
         }
         /// <summary>
-        /// When set, only files inside this folder or its sub-folders are served.
+        /// Only files inside this folder or its sub-folders are served: by default the temporary folder,
+        /// where Gantt_ASP writes its images with StoreTemporaryImagesOnDisk. Empty serves any path.
         /// </summary>
         public static string LimitAccessToOnlyThisImagePath
         {
@@ -27,7 +28,7 @@ namespace MelriLia.GTP.WEB
         {
             string filename = context.Request.QueryString.Get("filename");
 
-            System.IO.MemoryStream MS = (System.IO.MemoryStream)context.Cache.Get(filename);
+            System.IO.MemoryStream MS = filename == null ? null : (System.IO.MemoryStream)context.Cache.Get(filename);
             if (MS != null)
             {
                 context.Response.ContentType = "image/png";
@@ -43,8 +44,10 @@ namespace MelriLia.GTP.WEB
                     if (StoreTemporaryImagesOnDisk == false)
                     {
                         imgTmp = new Bitmap(300, 50);
-                        Graphics g = Graphics.FromImage(imgTmp);
-                        g.DrawString("Cannot load that file: " + filename, new Font("Ariel", 8), new SolidBrush(Color.Black),
+                        using (Graphics g = Graphics.FromImage(imgTmp))
+                        using (Font font = new Font("Ariel", 8))
+                        using (SolidBrush brush = new SolidBrush(Color.Black))
+                        g.DrawString("Cannot load that file: " + filename, font, brush,
                         Rectangle.FromLTRB(0, 0, 300, 50), new StringFormat());
 
                         context.Response.ContentType = "image/png";
@@ -68,18 +71,23 @@ namespace MelriLia.GTP.WEB
                         imgTmp.Dispose();
                         System.IO.File.Delete(filename);
                     }
-                    catch (Exception e)
+                    catch (Exception)
                     {
-                        if (e.Message != "")
-                        {  // to avoid "unused variable" warning
-                        }
+                        context.Response.ClearContent();
+                        context.Response.StatusCode = 500;
+                    }
+                    finally
+                    {
+                        imgTmp.Dispose();
                     }
                 }
                 else
                 {
                     imgTmp = new Bitmap(300, 50);
-                    Graphics g = Graphics.FromImage(imgTmp);
-                    g.DrawString("Cache miss: " + filename, new Font("Ariel", 8), new SolidBrush(Color.Black),
+                    using (Graphics g = Graphics.FromImage(imgTmp))
+                    using (Font font = new Font("Ariel", 8))
+                    using (SolidBrush brush = new SolidBrush(Color.Black))
+                    g.DrawString("Cache miss: " + filename, font, brush,
                     Rectangle.FromLTRB(0, 0, 300, 50), new StringFormat());
 
                     context.Response.ContentType = "image/png";
@@ -92,7 +100,10 @@ namespace MelriLia.GTP.WEB
             }
         }
 
-        private static bool IsInsideImagePath(string filename)
+        /// <summary>
+        /// Whether the file lies inside LimitAccessToOnlyThisImagePath (always, while it is empty).
+        /// </summary>
+        public static bool IsInsideImagePath(string filename)
         {
             if (string.IsNullOrEmpty(LimitAccessToOnlyThisImagePath))
                 return true;

@@ -161,6 +161,16 @@ namespace MelriLia.GTP.Tests
             Assert.Equal(site.GetBytes("MelriLia/GTP/WEB/GTPImg.aspx?filename=" + name), cached);
             using (Bitmap row = new Bitmap(new MemoryStream(cached)))
                 Assert.Equal(19, row.Height);
+
+            // A file on disk is served once, and deleted, only from the temporary folder the images are written to.
+            string inTemp = Path.Combine(Path.GetTempPath(), "gtp-test.png"), outside = "/var/tmp/gtp-test.png";
+            foreach (string file in new[] { inTemp, outside })
+                using (Bitmap image = new Bitmap(10, 10)) image.Save(file, System.Drawing.Imaging.ImageFormat.Png);
+            Assert.NotEmpty(site.GetBytes("MelriLia/GTP/WEB/GTPImg.aspx?filename=" + Uri.EscapeDataString(inTemp)));
+            Assert.Empty(site.GetBytes("MelriLia/GTP/WEB/GTPImg.aspx?filename=" + Uri.EscapeDataString(outside)));
+            Assert.False(File.Exists(inTemp));
+            Assert.True(File.Exists(outside));
+            File.Delete(outside);
         }
     }
 }

@@ -18,7 +18,7 @@ namespace MelriLia.GTP.WEB
         private void Page_Load(object sender, EventArgs e)
         {
             string s = Request.QueryString.Get("filename");
-            var _ms = (MemoryStream) Page.Cache.Get(s);
+            var _ms = s == null ? null : (MemoryStream) Page.Cache.Get(s);
 
             if (_ms != null)
             {
@@ -29,7 +29,8 @@ namespace MelriLia.GTP.WEB
             {
                 Image _img = null;
 
-                if (File.Exists(s))
+                // Only the temporary images inside GetImage's image folder are served (and deleted).
+                if (File.Exists(s) && GetImage.IsInsideImagePath(s))
                 {
                     _img = Image.FromFile(s);
                     try
@@ -41,11 +42,14 @@ namespace MelriLia.GTP.WEB
                         _img.Dispose();
                         File.Delete(s);
                     }
-                    catch (Exception _e)
+                    catch (Exception)
                     {
-                        if (_e.Message != "")
-                        {
-                        }
+                        Response.ClearContent();
+                        Response.StatusCode = 500;
+                    }
+                    finally
+                    {
+                        _img.Dispose();
                     }
                 }
             }
