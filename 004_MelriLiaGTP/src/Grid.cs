@@ -25,8 +25,8 @@ namespace MelriLia.GTP {
 		Rectangle gridLimit;
 		Rectangle gridArea;
 
-		Pen bottomPen;
-		SolidBrush bottomBrush;
+		Pen bottomPen = new Pen(Color.White, 1);
+		SolidBrush bottomBrush = new SolidBrush(Color.White);
 
 		SolidBrush gridBrush;
 
@@ -149,7 +149,9 @@ namespace MelriLia.GTP {
 			set {
 				this.bottomColor = value;
 				// New pen and brush objects are made each time the colour is set; the earlier ones
-				// are not disposed here.
+				// are disposed.
+				this.bottomPen.Dispose();
+				this.bottomBrush.Dispose();
 				this.bottomPen = new Pen(bottomColor, 1);
 				this.bottomBrush = new SolidBrush(bottomColor);
 				base.Invalidate();
@@ -558,10 +560,9 @@ namespace MelriLia.GTP {
 				return;
 
 			val = this.GridStructure.TopNodeInList + diffPos;
-			// Clamped at 0 so that scrolling up from the first node does not index before the
-			// list. There is no upper clamp; the drawnToEnd guard above stops downward moves
-			// instead.
-			val = System.Math.Max(val, 0);
+			// Clamped to the list, because the scrollbar's maximum is at least 2 even with fewer
+			// nodes.
+			val = System.Math.Min(System.Math.Max(val, 0), this.GridStructure.VisibleNodes.Count - 1);
 			if (val != nodeScroll.Value) {
 				gridStructure.TopNode = this.GridStructure.VisibleNodes[val] as
 					GridNode;

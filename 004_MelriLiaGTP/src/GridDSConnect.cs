@@ -127,6 +127,7 @@ namespace MelriLia.GTP
 				System.ComponentModel.IBindingList ibl = this.currencyManager.List as System.ComponentModel.IBindingList;
 				if (ibl != null)
 					ibl.ListChanged -= new System.ComponentModel.ListChangedEventHandler(this.ListChangedHandler);
+				this.currencyManager = null;
 			}
 		}
 
@@ -177,7 +178,9 @@ namespace MelriLia.GTP
 		private void GridBindingContextChanged(object sender, System.EventArgs e)
 		{
 			UnWire();
-			Wire();
+			// The handler stays attached after the source is set to null, which wires nothing.
+			if (this.dataSource != null)
+				Wire();
 		}
 
 		private void CurrentChangedHandler(object sender, System.EventArgs e)
@@ -283,7 +286,7 @@ namespace MelriLia.GTP
 								else if (s=="System.DateTime")
 									val = Convert.ToDateTime(val);
 								else if (s=="System.TimeSpan")
-									val = new TimeSpan(Convert.ToDateTime(val).Ticks);
+									val = Convert.ToDateTime(val).TimeOfDay;
 							}
 						} 
 						catch {}

@@ -1033,6 +1033,7 @@ namespace MelriLia.GTP
 				{
 					DeselectAccordingToList();
 					MoveFocused(verboten);
+					if (originCell == null) originCell = focusedCell;	// no origin yet: as a first Shift click, it starts here
 					SelectCellArea(focusedCell);	// shift starts at current focused cell
 				}
 				if (Control.ModifierKeys == Keys.Control) 

@@ -268,7 +268,7 @@ namespace MelriLia.GTP
 		/// </summary>
 		public DateTime VisibleWeekStart(DateTime time)
 		{
-			DateTime d = time.AddDays((int)VisibleWeekStartDay - (int)time.DayOfWeek);
+			DateTime d = time.AddDays(-(((int)time.DayOfWeek - (int)VisibleWeekStartDay + 7) % 7));
 			
 			for(; !daysVisible[(int)d.DayOfWeek]; d = d.AddDays(1))
 				;

@@ -400,8 +400,8 @@ namespace MelriLia.GTP
 			Bitmap bmp = offscreenBitmap;
 			if (contentChanged)
 			{
-				Graphics og = Graphics.FromImage (bmp);
-				DrawToGraphic (og);
+				using (Graphics og = Graphics.FromImage (bmp))
+					DrawToGraphic (og);
 				// Only clear the dirty flag if the bitmap drawn into is still the current one; a
 				// resize during drawing replaces offscreenBitmap, and the new bitmap must still be
 				// painted on the next pass.
@@ -417,13 +417,14 @@ namespace MelriLia.GTP
 					foregroundBitmap.Height != Height)
 					foregroundBitmap = new Bitmap (Width, Height);
 
-				Graphics G = Graphics.FromImage (foregroundBitmap);
+				using (Graphics G = Graphics.FromImage (foregroundBitmap))
+				{
+					// Clear to fully transparent so only what UpdateForeground draws covers the
+					// offscreen picture.
+					G.Clear(Color.FromArgb (0, 255, 255, 255));
 
-				// Clear to fully transparent so only what UpdateForeground draws covers the
-				// offscreen picture.
-				G.Clear(Color.FromArgb (0, 255, 255, 255));
-
-				UpdateForeground (G);
+					UpdateForeground (G);
+				}
 
 				pe.Graphics.DrawImage (foregroundBitmap, 
 					new Rectangle (0, 0, Width, Height),

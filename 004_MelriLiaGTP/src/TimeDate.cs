@@ -108,10 +108,11 @@ namespace MelriLia.GTP
 			EditBox.Bounds = LimitRect;
 			// The picker's check box stands for "has a value": an empty cell starts unchecked.
 			EditBox.Checked = true;
+			// A TimeSpan is shown as that time of today, since the picker takes no date before 1753.
 			if (Time.Ticks == 0)
 				EditBox.Checked = false;
 			else
-				EditBox.Value = Time;
+				EditBox.Value = Value is TimeSpan ? DateTime.Today + TimeSpan : Time;
 			EditBox.Font = Layout.Font;
 			EditBox.ShowCheckBox = true;
 			EditBox.KeyDown += new KeyEventHandler(CheckEndEdit);
@@ -168,6 +169,8 @@ namespace MelriLia.GTP
 					// Unchecking stores tick 0, the empty value.
 					if (!EditBox.Checked)
 						Time = new DateTime(0);
+					else if (Value is TimeSpan)
+						TimeSpan = EditBox.Value.TimeOfDay;
 					else
 						Time = EditBox.Value;
 				}

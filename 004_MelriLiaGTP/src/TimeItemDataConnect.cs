@@ -106,6 +106,7 @@ namespace MelriLia.GTP
         currencyManager.PositionChanged -= PositionChangedHandler;
         currencyManager.ItemChanged -= ItemChangedHandler;
         if (currencyManager.List is IBindingList) ((IBindingList)currencyManager.List).ListChanged -= ListChangedHandler;
+        currencyManager = null;
       }
     }//UnWire
 
@@ -150,7 +151,8 @@ namespace MelriLia.GTP
     {
       // A new BindingContext hands out a different CurrencyManager, so handlers move over to it.
       UnWire();
-      Wire();
+      // The handler stays attached after the source or layer is set to null, which wires nothing.
+      if (layer != null && dataSource != null) Wire();
     }//GanttBindingContextChanged
 
     /// <summary>

@@ -102,8 +102,8 @@ namespace MelriLia.GTP
 			set
 			{
 				timeItemTextLayoutName = value;
-				// Resolves only while the cached layout is null. Once a layout is cached, renaming
-				// does not switch to another layout.
+				// The cached layout is dropped, so the new name is looked up.
+				timeItemTextLayout = null;
 				EnsureTimeItemTextLayout();
 				Changed();
 			}

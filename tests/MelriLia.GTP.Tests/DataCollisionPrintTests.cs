@@ -24,8 +24,9 @@ namespace MelriLia.GTP.Tests
             DataTable table = new DataTable("tasks");
             table.Columns.Add("Name", typeof(string));
             table.Columns.Add("Done", typeof(bool));
-            table.Rows.Add("Plan", true);
-            table.Rows.Add("Ship", false);
+            table.Columns.Add("Takes", typeof(TimeSpan));
+            table.Rows.Add("Plan", true, TimeSpan.FromHours(2));
+            table.Rows.Add("Ship", false, TimeSpan.FromHours(1));
             Gantt gantt = GanttOnAForm();
             gantt.Grid.RootNodes.Clear();
             gantt.Grid.Columns.Clear();
@@ -40,9 +41,18 @@ namespace MelriLia.GTP.Tests
             gantt.Grid.RootNodes[1].GetCell(0).Content.Value = "Deliver";
             Assert.Equal("Deliver", table.Rows[1]["Name"]);
 
+            ((TimeDate)gantt.Grid.RootNodes[1].GetCell(2).Content).Time = new DateTime(2003, 1, 2, 13, 30, 0);
+            Assert.Equal(new TimeSpan(13, 30, 0), table.Rows[1]["Takes"]);
+
             table.Rows.Add("Celebrate", false);
             Assert.Equal(3, gantt.Grid.RootNodes.Count);
             Assert.Equal("Celebrate", gantt.Grid.RootNodes[2].GetCell(0).Content.Value);
+
+            // Unbound, the grid writes nothing back and a new binding context wires nothing.
+            gantt.GridProperties.RootNodes_DataSource = null;
+            gantt.Grid.RootNodes[0].GetCell(0).Content.Value = "Gone";
+            Assert.Equal("Plan", table.Rows[0]["Name"]);
+            gantt.Grid.BindingContext = new BindingContext();
         }
 
         [Fact]
@@ -98,6 +108,12 @@ namespace MelriLia.GTP.Tests
             Assert.Equal(day.AddDays(5), table.Rows[1]["From"]);
             table.Rows[0]["To"] = day.AddDays(3);
             Assert.Equal(day.AddDays(3), layer[0].Stop);
+
+            // Unbound, a move writes nothing back and a new binding context wires nothing.
+            layer.DataSource = null;
+            layer[1].MoveTo(day.AddDays(7));
+            Assert.Equal(day.AddDays(5), table.Rows[1]["From"]);
+            gantt.BindingContext = new BindingContext();
         }
 
         [Fact]

@@ -34,6 +34,11 @@ namespace MelriLia.GTP.Tests
         public void TimeItemIsDrawnBetweenItsStartAndStopPixelsInItsRow()
         {
             Gantt gantt = ExampleGantt();
+            // A DrawLayerStart past the row's layers is taken as its last layer, from which the walk ends.
+            GanttRow designRow = GanttRow.FromGridNode(gantt.Grid.RootNodes[0]);
+            designRow.DrawLayerStart = 5;
+            Assert.Same(designRow.Layers[designRow.Layers.Count - 1], designRow.FirstDrawLayer());
+            Assert.Null(designRow.ForwardLayer(designRow.LastDrawLayer()));
             using (Bitmap area = DrawTimeItemArea(gantt))
             {
                 GridNode design = gantt.Grid.RootNodes[0];
@@ -46,6 +51,10 @@ namespace MelriLia.GTP.Tests
                 Assert.False(Bluish(area.GetPixel(x1 - 3, y)));
                 Assert.False(Bluish(area.GetPixel(x2 + 3, y)));
                 Assert.False(Bluish(area.GetPixel((x1 + x2) / 2, row.Bottom + row.Height / 2)));
+
+                TimeItemText label = GanttRow.FromGridNode(gantt.Grid.RootNodes[1]).Layers[0][0].TimeItemTexts[0];
+                label.TimeItemTextLayoutName = "Note";
+                Assert.Equal("Note", label.TimeItemTextLayout.Name);
             }
         }
 
@@ -64,6 +73,10 @@ namespace MelriLia.GTP.Tests
             DateTime visible = friday.AddHours(10.5);
             TimeSpan onePixel = TimeSpan.FromTicks((scaler.PixelToTime(101) - scaler.PixelToTime(100)).Ticks);
             Assert.True((scaler.PixelToTime(scaler.TimeToPixel(visible)) - visible).Duration() <= onePixel);
+
+            NonLinearTime time = new NonLinearTime();
+            time.StartOfWeek = DayOfWeek.Monday;
+            Assert.Equal(new DateTime(2024, 3, 4), time.VisibleWeekStart(new DateTime(2024, 3, 10)));
         }
 
         [Fact]

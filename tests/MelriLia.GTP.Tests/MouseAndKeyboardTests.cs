@@ -157,6 +157,13 @@ namespace MelriLia.GTP.Tests
             Assert.Null(grid.CurrentEditor);
             Assert.True(grid.Focused);
 
+            Cell due = grid.RootNodes[1].GetCell(2);
+            due.Content.Value = TimeSpan.FromHours(13.5);
+            Drag(grid, Middle(due.CellRect), Middle(due.CellRect));
+            Key(grid, Keys.Enter, '\r');
+            Send((Control)grid.CurrentEditor, "OnKeyDown", new KeyEventArgs(Keys.Enter));
+            Assert.Equal(TimeSpan.FromHours(13.5), due.Content.Value);
+
             Cell check = grid.RootNodes[1].GetCell(1);
             Rectangle c = check.CellRect;
             Point box = new Point(c.Left + check.Layout.Spacing.Left + check.Layout.Padding.Left + 7, c.Top + c.Height / 2);
@@ -207,6 +214,23 @@ namespace MelriLia.GTP.Tests
             gantt.OnScaleChangeEvent += (sender, e) => changes++;
             gantt.DateScaler.AnimateScaleTransition(start, start.AddDays(21), 1);
             Assert.Equal(1, changes);
+        }
+
+        [Fact]
+        public void GridAloneDrawsAndItsScrollThumbAtTheEndShowsTheLastRow()
+        {
+            Grid grid = new Grid();
+            grid.Columns.AddNew(CellType.SingleText).Width = 120;
+            grid.RootNodes.AddNode().GetCell(0).Content.Value = "Plan";
+            grid.RootNodes.AddNode().GetCell(0).Content.Value = "Ship";
+            grid.Size = new Size(200, 60);
+            using (Bitmap image = new Bitmap(grid.Width, grid.Height))
+            using (Graphics g = Graphics.FromImage(image))
+                grid.DrawToGraphic(g);
+            ScrollBar bar = grid.Controls.OfType<VScrollBar>().Single();
+            typeof(ScrollBar).GetMethod("OnScroll", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(bar, new object[] { new ScrollEventArgs(ScrollEventType.ThumbTrack, bar.Maximum) });
+            Assert.Same(grid.RootNodes[1], grid.GridStructure.TopNode);
         }
 
         [Fact]

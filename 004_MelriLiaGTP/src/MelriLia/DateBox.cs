@@ -13,8 +13,8 @@ namespace MelriLia
         public DateTimePicker Edit()
         {            
             editBox = new DateTimePicker();
-            // hh is the 12-hour clock. The checkbox lets the user leave the date unset.
-            editBox.CustomFormat = "MMMM dd, yyyy - dddd, hh:mm";
+            // HH is the 24-hour clock. The checkbox lets the user leave the date unset.
+            editBox.CustomFormat = "MMMM dd, yyyy - dddd, HH:mm";
             editBox.Format = System.Windows.Forms.DateTimePickerFormat.Custom;
             editBox.ShowCheckBox = true;
 
