@@ -33,11 +33,13 @@ namespace MelriLia.GTP
         internal override void Draw(Graphics g, Rectangle r)
         {
             if (owner.Selected && !owner.GridControl.IsPrinting)
-                g.DrawString(Text, Layout.Font, new SolidBrush(Layout.FontColorSelected), r,
-                    Layout.TextFormatRightLeftSupport(owner.RightToLeft));
+                using (SolidBrush brush = new SolidBrush(Layout.FontColorSelected))
+                    g.DrawString(Text, Layout.Font, brush, r,
+                        Layout.TextFormatRightLeftSupport(owner.RightToLeft));
             else
-                g.DrawString(Text, Layout.Font, new SolidBrush(Layout.FontColor), r,
-                    Layout.TextFormatRightLeftSupport(owner.RightToLeft));
+                using (SolidBrush brush = new SolidBrush(Layout.FontColor))
+                    g.DrawString(Text, Layout.Font, brush, r,
+                        Layout.TextFormatRightLeftSupport(owner.RightToLeft));
         }
 
         /// <summary>

@@ -158,6 +158,7 @@ namespace MelriLia.GTP{
 					Pen pen = new Pen(line.Color);
 					pen.Width = line.Width;
 					g.DrawLine(pen, start, stop);				
+					pen.Dispose();
 			}
 		}
 
@@ -178,6 +179,7 @@ namespace MelriLia.GTP{
 				Rectangle r = cellBorderRect;							
 				LinearGradientBrush backBrush = new LinearGradientBrush(r, Layout.HeaderBackgroundColor, Layout.HeaderBackgroundGradiantColor, LinearGradientMode.Vertical);				
 				g.FillRectangle(backBrush, r);	
+				backBrush.Dispose();
 				imageIndex = Layout.ImageIndex_UnSelect;
 			}else{
 				imageIndex = Layout.ImageIndex_UnSelect;

@@ -26,7 +26,7 @@ namespace MelriLia.GTP{
 
 		internal override void Draw(Graphics g, Rectangle r){ 
 			if(owner.Selected) g.DrawString(Text, Layout.Font, SystemBrushes.HighlightText, r, Layout.TextFormatNoWrap);
-			else g.DrawString(Text, Layout.Font, new SolidBrush(Layout.FontColor), r, Layout.TextFormatNoWrap);
+			else using (SolidBrush brush = new SolidBrush(Layout.FontColor)) g.DrawString(Text, Layout.Font, brush, r, Layout.TextFormatNoWrap);
 		}	
 		
 		/// <summary>
@@ -83,6 +83,7 @@ namespace MelriLia.GTP{
 			if(EditBox != null){
 				if(DoBeforeEndEditEvent())  Text = EditBox.Text;
 				owner.GridControl.Controls.Remove(EditBox);
+				EditBox.Dispose();
 				EditBox = null;
 			}
 		}

@@ -1116,6 +1116,7 @@ namespace MelriLia.GTP
 				// Only every other row is filled, counting from the first row drawn, so the
 				// pattern starts again with each page or scroll position.
 				if (i%2==0) G.FillRectangle(lgb, fullRect);
+				lgb.Dispose();
 				gridNode=Grid.GridStructure.ForwardTree(gridNode);
 				i++;
 			}
@@ -1136,6 +1137,7 @@ namespace MelriLia.GTP
 						G.FillRectangle(hb,Rectangle.FromLTRB(lastPos, TimeItemArea.CalcTop,dsm.LinePos, TimeItemArea.CalcTop+TimeItemArea.CalcHeight) );
 					lastPos=dsm.LinePos;
 				}
+				hb.Dispose();
 			}
 
 
@@ -1150,6 +1152,8 @@ namespace MelriLia.GTP
 					if (dsm.LinePos!=0)
 						G.DrawLine(pen,dsm.LinePos,TimeItemArea.CalcTop,dsm.LinePos, TimeItemArea.CalcTop+TimeItemArea.CalcHeight);
 				}
+				pen.Dispose();
+				hb.Dispose();
 
 			}
 
@@ -1163,6 +1167,8 @@ namespace MelriLia.GTP
 				// the exact time.
 				int i2 = (int)DateScaler.TimeToPixel(DateTime.Now);
 				G.DrawLine(pen,i2,TimeItemArea.CalcTop,i2, TimeItemArea.CalcTop+TimeItemArea.CalcHeight);
+				pen.Dispose();
+				hb.Dispose();
 			}
 		}
 

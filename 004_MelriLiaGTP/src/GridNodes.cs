@@ -53,8 +53,9 @@ namespace MelriLia.GTP
 
 			if (owningNode!=null)
 			{
-				// Adding a child expands its owner so that the new node can be seen.
-				owningNode.Expanded = true;
+				// Adding a child expands its owner so that the new node can be seen; a removal does not.
+				if (aGridNode!=null)
+					owningNode.Expanded = true;
 				gridStructure.ExpandedNodesUpToDate = false;
 				gridStructure.TopNodeInListUpToDate = false;
 			}

@@ -471,6 +471,7 @@ namespace MelriLia.GTP
 						heightLeft -= topNode.GetTotalHeight(g);
 						SlideDown();
 					}
+					g.Dispose();
 				}
 				gridControl.Refresh();
 			}
@@ -540,6 +541,7 @@ namespace MelriLia.GTP
 								heightLeft -= topNode.GetTotalHeight(g);
 								SlideDown();
 							}
+							g.Dispose();
 						}
 						gridControl.Refresh();
 					}
@@ -611,6 +613,7 @@ namespace MelriLia.GTP
 					{
 						Graphics g2 = gridControl.CreateGraphics();
 						int heightLeft = aFocusedCell.Bottom + 1 + gridNode.GetTotalHeight(g2) - gridControl.GridArea.Bottom;
+						g2.Dispose();
 						if (heightLeft > 0)
 						{
 							int singlenodeheight = topNode.GetCell(columnID).TotalHeight;
@@ -836,6 +839,7 @@ namespace MelriLia.GTP
 					LinearGradientBrush brush = new LinearGradientBrush(worker, PyjamasColor, PyjamasGradientColor, LinearGradientMode.Horizontal);
 					if (nodeCounter % 2 == 0) 
 						g.FillRectangle(brush, Rectangle.FromLTRB(worker.Left, worker.Top, worker.Right, worker.Top + nodeHeight));
+					brush.Dispose();
 				}
 				node.Draw(g, worker, nodeHeight);
 				worker = Rectangle.FromLTRB(worker.Left, worker.Top + nodeHeight + 1, worker.Right, worker.Bottom); // +1 for the grid lines

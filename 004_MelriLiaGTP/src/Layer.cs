@@ -83,11 +83,13 @@ namespace MelriLia.GTP
 		/// </summary>
 		public void Move(int OldIndex, int NewIndex)
 		{
+			// InnerList keeps the item in this layer, so OnRemove does not take the chart's focus from it.
 			Object moveworker = List[OldIndex];
-			List.RemoveAt(OldIndex);
-			if (NewIndex == Count) List.Add(moveworker);
-			else List.Insert(NewIndex, moveworker);
+			InnerList.RemoveAt(OldIndex);
+			if (NewIndex == Count) InnerList.Add(moveworker);
+			else InnerList.Insert(NewIndex, moveworker);
 			Invalidate();
+			Layers.GanttRow.CollisionDetectOutOfDate();
 		}
 
 		/// <summary>

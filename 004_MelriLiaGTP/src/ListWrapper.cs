@@ -17,13 +17,13 @@ namespace MelriLia.GTP
 			list = aList;
 		}
 		/// <summary>
-		/// Always true, so binding code treats GetList() as a list of lists.
+		/// Always false: GetList() is the list of items itself, not a list of lists.
 		/// </summary>
 		public bool ContainsListCollection
 		{
 			get
 			{
-				return true;
+				return false;
 			}
 		}
 		/// <summary>

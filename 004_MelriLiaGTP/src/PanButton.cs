@@ -63,7 +63,6 @@ namespace MelriLia.GTP
 		{
 			if (me.Button == MouseButtons.Left)
 			{
-				depressCounter = 0;
 				pressed = false;
 				// Join waits for the worker to notice pressed is false; that is up to one 100 ms
 				// sleep plus a handler call. The UI thread blocks meanwhile, so a handler that
@@ -71,6 +70,8 @@ namespace MelriLia.GTP
 				if (eventThread != null)
 					eventThread.Join();
 				eventThread = null;
+				// Reset only once the worker has stopped, so its last tick cannot carry over.
+				depressCounter = 0;
 			}
 		}
 

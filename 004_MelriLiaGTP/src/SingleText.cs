@@ -49,7 +49,8 @@ namespace MelriLia.GTP
 			if (owner.Selected == true)
 				g.DrawString(Text, Layout.Font, SystemBrushes.HighlightText, r, Layout.TextFormatNoWrap);
 			else
-				g.DrawString(Text, Layout.Font, new SolidBrush(Layout.FontColor), r, Layout.TextFormatNoWrap);
+				using (SolidBrush brush = new SolidBrush(Layout.FontColor))
+					g.DrawString(Text, Layout.Font, brush, r, Layout.TextFormatNoWrap);
 		}
 
 		/// <summary>

@@ -80,7 +80,8 @@ namespace MelriLia.GTP
 			if (owner.Selected == true)
 				g.DrawString(showStr, Layout.Font, SystemBrushes.HighlightText, r, Layout.TextFormatNoWrap);
 			else
-				g.DrawString(showStr, Layout.Font, new SolidBrush(Layout.FontColor), r, Layout.TextFormatNoWrap);
+				using (SolidBrush brush = new SolidBrush(Layout.FontColor))
+					g.DrawString(showStr, Layout.Font, brush, r, Layout.TextFormatNoWrap);
 		}
 
 		public bool IsDateNotTime

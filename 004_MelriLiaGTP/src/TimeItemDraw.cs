@@ -25,6 +25,8 @@ namespace MelriLia.GTP
         rect = Rectangle.FromLTRB(rect.Left, rect.Top, rect.Right - 2, rect.Bottom - 2);
         Rectangle shadowRect = Rectangle.FromLTRB(rect.Left + 2, rect.Top + 2, rect.Right + 2, rect.Bottom + 2);
         DrawTime(G, aTimeItem, shadowRect, aTimeItemLayout, shadowBrush, shadowPen);
+        shadowBrush.Dispose();
+        shadowPen.Dispose();
       }
       Brush brush = null;
       Pen pen = new Pen(aTimeItemLayout.FrameColor);
@@ -50,6 +52,8 @@ namespace MelriLia.GTP
           brush = new LinearGradientBrush(rect, aTimeItemLayout.Color, aTimeItemLayout.GradientColor, LinearGradientMode.Vertical); break;
       }
       if (brush != null && pen != null) DrawTime(G, aTimeItem, rect, aTimeItemLayout, brush, pen);
+      if (brush != null) brush.Dispose();
+      pen.Dispose();
       if (selected) Select(G, rect, aTimeItemLayout);
     } //Draw
 
@@ -178,6 +182,7 @@ namespace MelriLia.GTP
       //Bottom-Right
       rectHandles = Rectangle.FromLTRB(rect.Right - 5, rect.Bottom - 5, rect.Right - 1, rect.Bottom - 1);
       G.FillRectangle(selectHandleBrush, rectHandles);
+      selectHandleBrush.Dispose();
     }//Select
 	}//TimeItemDraw
 }//namespace

@@ -188,6 +188,7 @@ namespace MelriLia.GTP
         g.DrawPolygon(pen, pnt);
         g.FillPolygon(pen.Brush, pnt);
       }//if
+      pen.Dispose();
     }//Draw
 
     public TimeItemLink AddLink(TimeItem aStart, TimeItem aTarget)

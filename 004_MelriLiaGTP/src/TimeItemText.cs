@@ -68,10 +68,14 @@ namespace MelriLia.GTP
 					format.Alignment = StringAlignment.Far;
 				}
 
-				G.DrawString (Text,TimeItemTextLayout.Font,new SolidBrush(TimeItemTextLayout.Color) ,rect,format);
+				using (SolidBrush brush = new SolidBrush(TimeItemTextLayout.Color))
+					G.DrawString (Text,TimeItemTextLayout.Font,brush ,rect,format);
+				format.Dispose();
 			}
 			else
-				if (rect.Width > 0) G.DrawString (Text,TimeItemTextLayout.Font,new SolidBrush(TimeItemTextLayout.Color) ,rect,TimeItemTextLayout.TextFormat);
+				if (rect.Width > 0)
+					using (SolidBrush brush = new SolidBrush(TimeItemTextLayout.Color))
+						G.DrawString (Text,TimeItemTextLayout.Font,brush ,rect,TimeItemTextLayout.TextFormat);
 		}
 
 
