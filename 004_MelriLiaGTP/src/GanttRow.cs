@@ -139,7 +139,7 @@ namespace MelriLia.GTP
 		/// </summary>
 		public Layer LastDrawLayer()
 		{
-			int ret = Math.Min(this.Layers.Count - 1,drawLayerStart) - 1;
+			int ret = this.Layers.IndexOf(FirstDrawLayer()) - 1;
 			if(ret < 0)
 				ret = this.Layers.Count - 1;
 			return this.Layers[ret];
@@ -154,7 +154,7 @@ namespace MelriLia.GTP
 			int ret = this.Layers.IndexOf(aLayer) + 1;
 			if(ret >= this.Layers.Count)
 				ret = 0;
-			if(ret == Math.Min(this.Layers.Count - 1,drawLayerStart))
+			if(this.Layers[ret] == FirstDrawLayer())
 				return null;
 			return this.Layers[ret];
 		}
