@@ -1,6 +1,6 @@
 /* Stand-in for ole32.dll's CoRegisterMessageFilter, for running InstallToolbox under Mono (no COM here).
    It keeps the registered message filter (holding a reference, as ole32 does) and hands back the one
-   it replaces; that reference goes to the caller. Mapped in by the <dllmap> in 001_InstallToolbox/App.config. */
+   it replaces; that reference goes to the caller. Mapped in by the <dllmap> in InstallToolbox/App.config. */
 #include <stddef.h>
 
 typedef struct IUnknownVtbl {

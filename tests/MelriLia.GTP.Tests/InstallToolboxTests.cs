@@ -8,10 +8,10 @@ namespace MelriLia.GTP.Tests
     {
         static (int code, string output) Run(string arguments)
         {
-            // tests/MelriLia.GTP.Tests/bin/<Configuration>/net48/ -> 001_InstallToolbox/bin/<Configuration>/net48/
+            // tests/MelriLia.GTP.Tests/bin/<Configuration>/net48/ -> InstallToolbox/bin/<Configuration>/net48/
             string testDir = Path.GetFullPath(System.AppDomain.CurrentDomain.BaseDirectory);
             string configuration = new DirectoryInfo(testDir).Parent.Name;
-            string exe = Path.Combine(testDir, "..", "..", "..", "..", "..", "001_InstallToolbox", "bin", configuration, "net48", "InstallToolbox.exe");
+            string exe = Path.Combine(testDir, "..", "..", "..", "..", "..", "InstallToolbox", "bin", configuration, "net48", "InstallToolbox.exe");
             var info = new ProcessStartInfo("mono", "\"" + Path.GetFullPath(exe) + "\" " + arguments)
             {
                 UseShellExecute = false, RedirectStandardOutput = true, WorkingDirectory = Path.GetTempPath()
