@@ -10,7 +10,7 @@ using Xunit;
 
 namespace MelriLia.GTP.Tests
 {
-    /// <summary>The sample site served as the README says (002_Sample2/host/site.sh), on its own ports.</summary>
+    /// <summary>The sample site served as the README says (Sample2/host/site.sh), on its own ports.</summary>
     public class Site : IDisposable
     {
         static int next = 0;
@@ -23,7 +23,7 @@ namespace MelriLia.GTP.Tests
             int n = next++;
             httpPort = 18080 + n;
             string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", ".."));
-            script = Path.Combine(root, "002_Sample2", "host", "site.sh");
+            script = Path.Combine(root, "Sample2", "host", "site.sh");
             runDir = Path.Combine(Path.GetTempPath(), "MelriLia.GTP.Tests.site" + n);
             Url = "http://127.0.0.1:" + httpPort + "/";
             Assert.Equal(0, Run("start"));

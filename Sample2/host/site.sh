@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Serves the sample site (002_Sample2/site) with nginx and mono-fastcgi-server4 on 127.0.0.1.
+# Serves the sample site (Sample2/site) with nginx and mono-fastcgi-server4 on 127.0.0.1.
 #   site.sh start   builds nothing; starts Xvfb, the FastCGI server and nginx, and waits for a 200 from WebForm1.aspx
 #   site.sh stop    stops all three
 # HTTP_PORT (default 8080), FCGI_PORT (default 9001) and DISPLAY_NUMBER (default 99) can be set.
