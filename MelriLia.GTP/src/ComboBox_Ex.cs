@@ -9,17 +9,15 @@ namespace MelriLia.GTP
 	{
 		public ComboBox_Ex()
 		{
-			PreviewKeyDown += new PreviewKeyDownEventHandler(Grid_PreviewKeyDown);
+			PreviewKeyDown += new PreviewKeyDownEventHandler(ComboBox_Ex_PreviewKeyDown);
 		}
 
 		/// <summary>
 		/// Marks Tab as an input key so the combo box gets it and focus does not move on.
 		/// </summary>
-		private void Grid_PreviewKeyDown(object sender, PreviewKeyDownEventArgs e)
+		private void ComboBox_Ex_PreviewKeyDown(object sender, PreviewKeyDownEventArgs e)
 		{
-			Keys k=e.KeyCode;
-
-			if (k!=Keys.Tab)
+			if (e.KeyCode!=Keys.Tab)
 				return;
 
 			e.IsInputKey=true;				

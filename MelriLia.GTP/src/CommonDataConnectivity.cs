@@ -14,8 +14,6 @@ namespace MelriLia.GTP
             int newIndex = e.NewStartingIndex;
             int oldIndex = e.OldStartingIndex;
 
-            ListChangedEventArgs args = null;
-
             switch (e.Action)
             {
                 case NotifyCollectionChangedAction.Add:
@@ -39,9 +37,7 @@ namespace MelriLia.GTP
             }
 
             // Move keeps both indexes, e.g. moving from 2 to 5 gives new index 5 and old index 2.
-            args = new ListChangedEventArgs(ltype, newIndex, oldIndex);
-
-            return args;
+            return new ListChangedEventArgs(ltype, newIndex, oldIndex);
         }
     }
     

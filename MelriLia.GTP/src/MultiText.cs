@@ -107,9 +107,9 @@ namespace MelriLia.GTP
 
         internal override void Edit(Char c)
         {
-            // Character 27 is Escape, which never opens the editor. Enter opens with the existing
-            // text selected; any other character replaces the text and leaves the caret after it.
-            if (c != (Char)27 && DoBeforeEditEvent())
+            // Escape never opens the editor. Enter opens with the existing text selected; any other
+            // character replaces the text and leaves the caret after it.
+            if (c != (char)Keys.Escape && DoBeforeEditEvent())
             {
                 InitEdit();
                 if (c == '\r')
@@ -211,12 +211,9 @@ namespace MelriLia.GTP
                 }
                 DeInit(EditBox);
                 EditBox = null;
-                if (ke.KeyCode == Keys.Tab)
-                {
-                    // The key is forwarded after the editor is removed, so the grid can move to
-                    // the next cell.
-                    this.Cell.GridControl.OnKeyDown(this, ke);
-                }
+                // The key is forwarded after the editor is removed, so the grid can move to
+                // the next cell.
+                this.Cell.GridControl.OnKeyDown(this, ke);
             }
             else if (ke.KeyCode == Keys.Escape)
             {
