@@ -22,7 +22,7 @@ namespace MelriLia.GTP{
 				Type cType = ContentType();				
 				ConstructorInfo ci = cType.GetConstructor(new Type[]{});
 				// Throws if ContentType has no public parameterless constructor.
-				return new InstanceDescriptor(ci, (ICollection) new object[]{}, false);									
+				return new InstanceDescriptor(ci, new object[]{}, false);									
 			}
 			return base.ConvertTo (context, culture, value, destinationType);
 		}

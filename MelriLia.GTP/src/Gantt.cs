@@ -1165,7 +1165,7 @@ namespace MelriLia.GTP
 				Pen pen = new Pen(hb,1.0f);
 				// The pixel position is cut to an int, so the line can be up to one pixel left of
 				// the exact time.
-				int i2 = (int)DateScaler.TimeToPixel(DateTime.Now);
+				int i2 = DateScaler.TimeToPixel(DateTime.Now);
 				G.DrawLine(pen,i2,TimeItemArea.CalcTop,i2, TimeItemArea.CalcTop+TimeItemArea.CalcHeight);
 				pen.Dispose();
 				hb.Dispose();
@@ -1176,10 +1176,6 @@ namespace MelriLia.GTP
 		{				
 			int i=0;
 			
-			GridNode gridNodeSaved=gridNode;
-			i=0;
-
-			gridNode=gridNodeSaved;
 			while (gridNode!=null)
 			{
 				GanttRow gr = GanttRow.FromGridNode(gridNode);		

@@ -511,7 +511,7 @@ namespace MelriLia.GTP
 		internal void LeftEdgeUpdate()
 		{
 			// With zero or one column, no edges are recalculated.
-			if ((base.List).Count > 1)
+			if (base.List.Count > 1)
 			{
 				int FirstVisableColIndex = 0;
 				for (; FirstVisableColIndex < base.Count && this[FirstVisableColIndex].Hide; FirstVisableColIndex++) ;
@@ -541,7 +541,7 @@ namespace MelriLia.GTP
 		/// </summary>
 		void SetLeftColIndex(Int32 value)
 		{
-			if (value >= 0 && value < (base.List).Count)
+			if (value >= 0 && value < base.List.Count)
 			{
 				XOffset += this[value].LeftEdge;
 				SumWidth();
@@ -585,7 +585,7 @@ namespace MelriLia.GTP
 			Int32 lHighest=0;
 			lastVisible=-1;
 			Int32 lColumnHeight;
-			for(Int32 cti=leftMost;cti<(base.List ).Count;cti++)
+			for(Int32 cti=leftMost;cti<base.List.Count;cti++)
 			{
 				lColumnHeight=this[cti].GetHeight(g, drawArea);
 				lHighest=Math.Max(lHighest,lColumnHeight);
@@ -607,7 +607,7 @@ namespace MelriLia.GTP
 			columnsOnScreen = 0;
 			// Drawing is clamped to lastVisible and the list bounds, so a StartColumn beyond them
 			// draws nothing.
-			for (Int32 cti = StartColumn; cti >= 0 && cti <= lastVisible && cti <= (base.List).Count - 1; cti++)
+			for (Int32 cti = StartColumn; cti >= 0 && cti <= lastVisible && cti <= base.List.Count - 1; cti++)
 			{
 				GridColumn lCurCol = this[cti];
 				if (drawArea.Left + lCurCol.LeftEdge + lCurCol.Width < drawArea.Right)
@@ -633,7 +633,7 @@ namespace MelriLia.GTP
 
 			if(yPos-topOffset>=0 && yPos-topOffset<=height)
 			{
-				Int32 lNoCols=(base.List).Count;
+				Int32 lNoCols=base.List.Count;
 				for(Int32 cti=0;cti<lNoCols;cti++)
 					if(this[cti].ColumnCell.CellRect.Contains(new Point(xPos,yPos)))
 					{
@@ -655,7 +655,7 @@ namespace MelriLia.GTP
 
 			if(yPos-topOffset>=0 && yPos-topOffset<=height)
 			{
-				Int32 lNoCols=(base.List).Count;
+				Int32 lNoCols=base.List.Count;
 				for(Int32 cti=0;cti<lNoCols;cti++)
 					if(this[cti].CloseToRightEdge(xPos-leftOffset))
 					{
@@ -671,7 +671,7 @@ namespace MelriLia.GTP
 		public Int32 NextVisible(Int32 columnIndex)
 		{
 			Int32 lNext;
-			Int32 lNoCols=(base.List).Count;
+			Int32 lNoCols=base.List.Count;
 			for(lNext=columnIndex+1;lNext<lNoCols;lNext++)
 				if(	!((GridColumn)base.List[lNext]).Hide  )
 					return(lNext);
@@ -696,7 +696,7 @@ namespace MelriLia.GTP
 		{
 			width = 0;
 			//Recalc total length - inc invisible columns as this is used in drawing
-			Int32 lNoCols = (base.List).Count;
+			Int32 lNoCols = base.List.Count;
 			for (Int32 cti = 0; cti < lNoCols; cti++)
 				width += ((GridColumn)base.List[cti]).Hide ? 0 : (((GridColumn)base.List[cti]).Width + 1);
 		}

@@ -69,12 +69,12 @@ namespace MelriLia.GTP
 		public void Move(int OldIndex, int NewIndex)
 		{
 			object temp = base.List[OldIndex];
-			(base.List).RemoveAt(OldIndex);
+			base.List.RemoveAt(OldIndex);
 			// Inserting at Count would also work; after the removal, Count is the end position.
 			if (NewIndex == Count)
-				(base.List).Add(temp);
+				base.List.Add(temp);
 			else
-				(base.List).Insert(NewIndex, temp);
+				base.List.Insert(NewIndex, temp);
 
 			NodeOutOfDate(temp as GridNode);
 		}
@@ -86,7 +86,7 @@ namespace MelriLia.GTP
 
 		public void Add(GridNode	aGridNode)
 		{
-			(base.List).Add(aGridNode); 
+			base.List.Add(aGridNode); 
 			UpdateTopNode();
 		}
 		
@@ -96,7 +96,7 @@ namespace MelriLia.GTP
 			//update the top node and ignore when in a different position
 			if (index < Count && gridStructure.TopNode == this[index])
 				gridStructure.TopNode = aGridNode;
-			(base.List).Insert (index,aGridNode);
+			base.List.Insert (index,aGridNode);
 		}
 
 		protected override void OnInsertComplete(int index, object value)

@@ -297,7 +297,7 @@ namespace MelriLia.GTP
 			long d4 = (jdn + 31741 - (jdn % 7)) % 146097 % 36524 % 1461;
 			long L = d4 / 1460;
 			int d1 = (int)((d4 - L) % 365 + L);
-			return (int) d1 / 7 + 1;
+			return d1 / 7 + 1;
 		}
 
 		/// <summary>

@@ -95,7 +95,7 @@ namespace MelriLia.GTP
 			{
 				// Enter keeps the existing text selected; any other key replaces the text with
 				// that character, caret after it.
-				if ((c) == '\r')
+				if (c == '\r')
 				{
 					EditBox.Text = Text;
 					EditBox.SelectAll();
@@ -138,7 +138,7 @@ namespace MelriLia.GTP
 				// The value is kept only if the before-end-edit event allows it; the editor is
 				// closed either way.
 				if (DoBeforeEndEditEvent())
-					Text = (EditBox.Text);
+					Text = EditBox.Text;
 				EditBox.Dispose();
 				EditBox = null;
 			}
