@@ -45,7 +45,7 @@ namespace MelriLia.GTP.WEB
                     {
                         imgTmp = new Bitmap(300, 50);
                         using (Graphics g = Graphics.FromImage(imgTmp))
-                        using (Font font = new Font("Ariel", 8))
+                        using (Font font = new Font("Arial", 8))
                         using (SolidBrush brush = new SolidBrush(Color.Black))
                         g.DrawString("Cannot load that file: " + filename, font, brush,
                         Rectangle.FromLTRB(0, 0, 300, 50), new StringFormat());
@@ -85,7 +85,7 @@ namespace MelriLia.GTP.WEB
                 {
                     imgTmp = new Bitmap(300, 50);
                     using (Graphics g = Graphics.FromImage(imgTmp))
-                    using (Font font = new Font("Ariel", 8))
+                    using (Font font = new Font("Arial", 8))
                     using (SolidBrush brush = new SolidBrush(Color.Black))
                     g.DrawString("Cache miss: " + filename, font, brush,
                     Rectangle.FromLTRB(0, 0, 300, 50), new StringFormat());
