@@ -156,14 +156,14 @@ namespace MelriLia.GTP
 		{
 			int scrolldir = 0;
 			// Auto-scroll only applies while dragging with the left button; any other move stops
-			// the timer. Direction is a bit mask: 1 = left, 2 = right, 4 = up, 8 = down, so a drag
-			// above and to the left gives 5.
+			// the timer. Direction is a Scrolldir bit mask, so a drag above and to the left gives
+			// left and up.
 			if (e.Button == MouseButtons.Left)
 			{
-				if (e.X < 0) scrolldir++;
-				if (e.X > Width) scrolldir+= 2;
-				if (e.Y < 0) scrolldir += 4;
-				if (e.Y > Height) scrolldir += 8;
+				if (e.X < 0) scrolldir += (int)Scrolldir.left;
+				if (e.X > Width) scrolldir += (int)Scrolldir.right;
+				if (e.Y < 0) scrolldir += (int)Scrolldir.up;
+				if (e.Y > Height) scrolldir += (int)Scrolldir.down;
 			}
 			HandleScroll (scrolldir);
 		}
