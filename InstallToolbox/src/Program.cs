@@ -98,7 +98,7 @@ namespace InstallToolbox
             string winAppTemplate = s2.GetProjectTemplate("WindowsApplication.zip", "CSharp");
             // The toolbox can be used only while a project is open, so a throwaway Windows Forms
             // project is made in a new temp folder.
-            EnvDTE.Project proj = s2.AddFromTemplate(winAppTemplate, projectDirectory, "dummyproj", false);
+            s2.AddFromTemplate(winAppTemplate, projectDirectory, "dummyproj", false);
 
             //locate toolbox
             EnvDTE.Window wnd = dte.Windows.Item(EnvDTE.Constants.vsWindowKindToolbox);
