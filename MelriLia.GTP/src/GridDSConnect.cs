@@ -449,7 +449,7 @@ namespace MelriLia.GTP
 						if (doAdd)
 							if ( e.NewIndex > (gridNodes.Count - 1)) 
 							{
-								GridNode gn1 = this.gridNodes.AddNode();
+								this.gridNodes.AddNode();
 								UpdateRowContent(e.NewIndex); 
 							}
 							else 

@@ -946,12 +946,12 @@ namespace MelriLia.GTP
 		internal void HomeUpDownEndKey(KeyEventArgs ke) 
 		{
 			GridNode destinationNode = null;
-			Keys verboten = ke.KeyData & Keys.KeyCode;
-			int originIndex, articulator;
+			Keys keyCode = ke.KeyData & Keys.KeyCode;
+			int originIndex, step;
 			int pageCount;
 			GridNode workNode;
 			GridNode nextNode;
-			if (verboten == Keys.Home)
+			if (keyCode == Keys.Home)
 			{
 				DeselectAccordingToList();
 				if (ke.Control) destinationNode = rootList[0];
@@ -960,7 +960,7 @@ namespace MelriLia.GTP
 				focusedCell.Selected = true;
 				ShowFocused();
 			}
-			else if (verboten == Keys.End)
+			else if (keyCode == Keys.End)
 			{
 				DeselectAccordingToList();
 				if (ke.Control)
@@ -973,7 +973,7 @@ namespace MelriLia.GTP
 				focusedCell.Selected = true;
 				ShowFocused();
 			}
-			else if (verboten == Keys.PageDown)
+			else if (keyCode == Keys.PageDown)
 			{
 				DeselectAccordingToList();
 				workNode = TopNode;
@@ -991,13 +991,13 @@ namespace MelriLia.GTP
 				TopNode = workNode;
 				GridChanged();
 			}
-			else if (verboten == Keys.PageUp)
+			else if (keyCode == Keys.PageUp)
 			{
 				pageCount = Math.Max((DrawnNodes.Count - 1), 1);
 				DeselectAccordingToList();
 				workNode = TopNode;
 				originIndex = columns.IndexOf(focusedCell.Column);
-				for (articulator = 0; articulator < pageCount; articulator++)
+				for (step = 0; step < pageCount; step++)
 				{
 					nextNode = ReverseTree(workNode);
 					if (nextNode != null) workNode = nextNode;
@@ -1024,11 +1024,11 @@ namespace MelriLia.GTP
 		/// <param name="ke"></param>
 		internal void ArrowKey(KeyEventArgs ke) 
 		{
-			Keys verboten = ke.KeyData & Keys.KeyCode;
+			Keys keyCode = ke.KeyData & Keys.KeyCode;
 			if (Control.ModifierKeys == Keys.None) 
 			{
 				DeselectAccordingToList();
-				MoveFocused(verboten);
+				MoveFocused(keyCode);
 				originCell = focusedCell;
 			}
 			else
@@ -1036,13 +1036,13 @@ namespace MelriLia.GTP
 				if (Control.ModifierKeys == Keys.Shift) 
 				{
 					DeselectAccordingToList();
-					MoveFocused(verboten);
+					MoveFocused(keyCode);
 					if (originCell == null) originCell = focusedCell;	// no origin yet: as a first Shift click, it starts here
 					SelectCellArea(focusedCell);	// shift starts at current focused cell
 				}
 				if (Control.ModifierKeys == Keys.Control) 
 				{
-					MoveFocused(verboten);
+					MoveFocused(keyCode);
 					originCell = focusedCell;
 				}
 			}

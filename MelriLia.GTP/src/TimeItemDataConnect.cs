@@ -293,7 +293,7 @@ namespace MelriLia.GTP
       int count = currencyManager.List.Count;
       for (int y = 0; y < count; y++)
       {
-        TimeItem newTi = layer.AddNewTimeItem();
+        layer.AddNewTimeItem();
         UpdateTimeItemContent(y);
       }//for
       Gantt.Invalidate();
@@ -315,7 +315,7 @@ namespace MelriLia.GTP
             // index so later rows keep their mapping.
             if (e.NewIndex > layer.Count - 1)
             {
-              var newTI = layer.AddNewTimeItem();
+              layer.AddNewTimeItem();
               UpdateTimeItemContent(e.NewIndex);
             }
             else
